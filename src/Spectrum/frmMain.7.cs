@@ -18,8 +18,6 @@ namespace Spectrum
             #region Sweep state types and declarations      
             enum sdr_sweepStatus { Idle, Starting, Running, Complete };
             #endregion  
-            public delegate void SweepEndEventHandler(SweepEventArgs e);
-            public delegate void SweepStartEventHandler(SweepEventArgs e);
 
             //=================================// Multi-block Non-Zero-IF Routine \\============//
             private void multiBlockSweep_NonZeroIF()
