@@ -4,11 +4,6 @@ using System.Drawing;
 using System.IO.Ports;
 using System.Text; // For string builder
 using Microsoft.Win32;
-using RSP;
-using DDS;
-using SettingsFileControlLib;
-using Calibrator;
-using RPstreamer.DataLog;
 using Spectrum;
 using SDRplayNameSpace;
 

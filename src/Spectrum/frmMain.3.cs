@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using System.IO.MemoryMappedFiles;
 using System.Diagnostics;
-using System.Diagnostics.Eventing.Reader;
 using static System.Windows.Forms.VisualStyles.VisualStyleElement.TrackBar;
 using ZalteBex;
 
@@ -910,7 +909,8 @@ namespace Spectrum
 
         private void frmMain_Load(object sender, EventArgs e)
         {
-            ;
+            // The display's panel has its final size only once the form is laid out.
+            SetSpecDisplayPosition();
         }
 
         /// <summary>

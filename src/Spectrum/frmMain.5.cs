@@ -166,11 +166,9 @@ namespace Spectrum
 
             displayControlPanel.UpdateSweepSettings(sweepSettings);
 
-            // The tracking generator works in Hz while sweepSettings is in MHz. For example, a
-            // start of 100 MHz becomes 100E6 Hz.
-            trackingGen.TrackStartFreq = sweepSettings.startFreqMHz * 1E6;
-            trackingGen.TrackStopFreq = sweepSettings.stopFreqMHz * 1E6;
-            trackingGen.TrackStepFreq = TrackGenFreqStepSize.Value * 1E6;
+            trackingGen.TrackStartFreq = sweepSettings.startFreqMHz;
+            trackingGen.TrackStopFreq = sweepSettings.stopFreqMHz;
+            trackingGen.TrackStepFreq = TrackGenFreqStepSize.Value;
             // Runs last, after the start, stop and step frequencies are set, so the generator
             // starts from the new span's values.
             initTrackgen();

@@ -783,7 +783,9 @@ namespace ZalteBex
         #region MISC
         public void SaveImage(String filePath)
         {
-            ScopeDisp.plotBitmap.Save(filePath);
+            lock (ScopeDisp.resizeLock)
+                using (System.IO.FileStream fs = new System.IO.FileStream(filePath, System.IO.FileMode.Create))
+                    ScopeDisp.plotBitmap.Save(fs, System.Drawing.Imaging.ImageFormat.Bmp);
         }
 
         public void SetTraceParams(int traceIdx)

@@ -112,10 +112,10 @@ namespace ZalteBex
         {
             int index = Convert.ToInt32((sender as RadioButton).Tag);
             // set peak trace array values to minimum to trap new values.
-            for (int i = 0; i < traces[index].RawBuffItems; i++)
+            for (int i = 0; i < traces[index].PeakBuff.Length; i++)
             {
-                // Any real level above -1000 replaces this preset on the first sweep. Only the
-                // first RawBuffItems entries are reset.
+                // Any real level above -1000 replaces this preset on the first sweep. The whole
+                // buffer is reset, so a trace that has had no data yet starts low too.
                 traces[index].PeakBuff[i] = -1000; // preset Peak with lowest value
             }
 
@@ -250,7 +250,7 @@ namespace ZalteBex
                     markers[currentMarker].Frequency = currentCursorArgs.CurXvirtual;
                     if (markers[currentMarker].MagnitudeTrack)
                     {
-                        markers[currentMarker].Level = traces[t].DisplayBuff[currentCursorArgs.CurY];
+                        markers[currentMarker].Level = traces[t].DisplayBuff[currentCursorArgs.CurX];
                     }
                     else
                     {
@@ -281,7 +281,7 @@ namespace ZalteBex
                     {
                         if (markers[currentMarker].MagnitudeTrack)
                         {
-                            markers[currentMarker].Level = traces[t].DisplayBuff[currentCursorArgs.CurY];
+                            markers[currentMarker].Level = traces[t].DisplayBuff[currentCursorArgs.CurX];
                         }
                         else
                         {
@@ -569,10 +569,9 @@ namespace ZalteBex
             lineOutput = lineOutput + "Level dBm";
             fs.WriteLine(lineOutput);
 
-            // The loop runs from 0 to len inclusive, so it writes len + 1 rows with x going from
-            // MinX to MaxX. data must hold at least len + 1 values. Example: len 400 gives 401
-            // rows, and the last x equals MaxX.
-            for (int c = 0; c < len + 1; c++)
+            // One row per value, x going from MinX in steps of dx. Example: len 400 gives 400
+            // rows, and the last x is MaxX - dx.
+            for (int c = 0; c < len; c++)
             {
                 x = this.MinX + (c * dx);
                 lineOutput = "";

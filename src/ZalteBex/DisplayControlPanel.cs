@@ -687,7 +687,7 @@ namespace ZalteBex
                 // Raw trace plotting
                 if (traces[traceNum].DisplayRawTrace == true)
                 {
-                    if (traces[traceNum].Hold == true)
+                    if (traces[traceNum].Hold == true || resizeRequestFlag == true)
                     {
                         // Show the current data
                         Resample(traces[traceNum].localRawBuff, traces[traceNum].DisplayBuff, RawBuffNumPoints, Display.pbDisplay.Width, MagFactor, Offset, true);
@@ -709,7 +709,7 @@ namespace ZalteBex
                 // Average trace Plotting
                 if (traces[traceNum].DisplayAverageTrace == true)
                 {
-                    if (traces[traceNum].Hold == true)
+                    if (traces[traceNum].Hold == true || resizeRequestFlag == true)
                     {
                         // Show the current data
                         Resample(traces[traceNum].AverageBuff, traces[traceNum].DisplayBuff, RawBuffNumPoints, Display.pbDisplay.Width, MagFactor, Offset, true);
@@ -731,7 +731,7 @@ namespace ZalteBex
                 // Peak Trace Plotting
                 if (traces[traceNum].DisplayPeakTrace == true)
                 {
-                    if (traces[traceNum].Hold == true)
+                    if (traces[traceNum].Hold == true || resizeRequestFlag == true)
                     {  
                         // Show the current data
                         Resample(traces[traceNum].PeakBuff, traces[traceNum].DisplayBuff, RawBuffNumPoints, Display.pbDisplay.Width, MagFactor, Offset, true);
@@ -869,9 +869,9 @@ namespace ZalteBex
                 {
                     // First, get the trace number associated with the marker
                     tcur = markers[n].AllocatedTraceNumber;
-                    // A marker whose frequency maps to a negative pixel is left undrawn.
+                    // A marker whose frequency maps off the trace's pixels is left undrawn.
                     int tidx = (int)Display.ScopeDisp.XVirtToReal(markers[n].Frequency);
-                    if (tidx >= 0)
+                    if (tidx >= 0 && tidx < traces[tcur].DisplayBuffItems)
                     {
                         // A marker on a trace set to peak follows the level of its stored peak.
                         // Otherwise it takes the trace level at its pixel. A marker that does not

@@ -1,0 +1,34 @@
+using System;
+using System.IO;
+using Microsoft.Win32;
+using Xunit;
+
+// One receiver stand-in and the program's static state are shared by the whole test process.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Spectrum.Tests
+{
+    // What frmMain's start-up needs inside the test process: the receiver API's registry key
+    // (getRegistryInfo), in a Mono registry store of the test output's own. Call before creating frmMain.
+    public static class TestHost
+    {
+        static readonly object initLock = new object();
+        static bool initialised;
+
+        public static void Init()
+        {
+            lock (initLock)
+            {
+                if (initialised) return;
+                string dir = AppDomain.CurrentDomain.BaseDirectory;
+                Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(dir, "registry"));
+                using (RegistryKey key = Registry.LocalMachine.CreateSubKey("SOFTWARE\\SDRplay\\Service\\API"))
+                {
+                    key.SetValue("Install_Dir", dir);
+                    key.SetValue("VERSION", "3.07");
+                }
+                initialised = true;
+            }
+        }
+    }
+}

@@ -1,0 +1,209 @@
+using System;
+using System.Diagnostics;
+using System.Drawing;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+namespace Spectrum.Tests
+{
+    // The tracking generator's serial link, through frmMain's controls, against the board stand-in
+    // (stubs/trackgen/trackgen.py). Under Mono the test process opens the stand-in's port only with
+    // its preload: LD_PRELOAD=$(python3 stubs/trackgen/trackgen.py --shim).
+    public class TrackGenTests
+    {
+        // The board stand-in on its own port; what it holds and has received is in its state file.
+        sealed class Board : IDisposable
+        {
+            public readonly string Port;
+            readonly string stateFile;
+            readonly Process process;
+
+            public Board(string port)
+            {
+                Port = port;
+                stateFile = Path.Combine(Path.GetTempPath(), "trackgen-test-" + Path.GetFileName(port) + ".json");
+                File.Delete(stateFile);
+                process = Process.Start(new ProcessStartInfo("python3", "\"" + Script() + "\" --port " + port + " --state " + stateFile)
+                    { UseShellExecute = false });
+                Assert.True(WaitFor(() => File.Exists(stateFile)));
+            }
+
+            // The stand-in in the tree these tests were built from.
+            static string Script([CallerFilePath] string testFile = "")
+            {
+                return Path.Combine(Path.GetDirectoryName(testFile), "../../stubs/trackgen/trackgen.py");
+            }
+
+            public string State { get { return File.ReadAllText(stateFile); } }
+
+            public double Value(string name)
+            {
+                return double.Parse(Regex.Match(State, "\"" + name + "\": ([-0-9.e]+)").Groups[1].Value, CultureInfo.InvariantCulture);
+            }
+
+            public void Dispose()
+            {
+                if (process.HasExited) return;
+                Process.Start("kill", process.Id.ToString()).WaitForExit();
+                process.WaitForExit();
+            }
+        }
+
+        static T Get<T>(object o, string name)
+        {
+            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
+        }
+
+        static void Click(Control c)
+        {
+            typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { EventArgs.Empty });
+        }
+
+        // Waits with the form's messages pumped, so its timers run.
+        static bool WaitFor(Func<bool> done, int ms = 5000)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!done() && watch.ElapsedMilliseconds < ms)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            return done();
+        }
+
+        static frmMain NewForm()
+        {
+            TestHost.Init();
+            return new frmMain();
+        }
+
+        // The form's own closing: it stops the sweep, closes the port and releases the receiver.
+        static void Close(frmMain form)
+        {
+            typeof(frmMain).GetMethod("frmMain_FormClosing", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(form, new object[] { form, new FormClosingEventArgs(CloseReason.UserClosing, false) });
+            form.Dispose();
+        }
+
+        // Chooses the board's port as a user does, waits for the green status and turns RF on.
+        static void Connect(frmMain form, Board board)
+        {
+            ComboBox ports = Get<ComboBox>(form, "cmbCommsPorts");
+            Assert.Contains(board.Port, ports.Items.Cast<object>());
+            ports.SelectedItem = board.Port;
+            Assert.True(WaitFor(() => Get<Panel>(form, "pnlArduinoStatus").BackColor == Color.Green));
+            CheckBox rf = Get<CheckBox>(form, "chkEnableTrackingGenerator");
+            Assert.True(rf.Enabled);
+            Click(rf);
+            Assert.True(WaitFor(() => board.Value("rf") == 1));
+        }
+
+        [Fact]
+        public void ChoosingTheBoardsPort_TurnsStatusGreen_UntilItsHeartbeatsStop()
+        {
+            Board board = new Board("/dev/ttyUSB91");
+            frmMain form = NewForm();
+            try
+            {
+                Connect(form, board);
+                Assert.Equal("RF On", Get<CheckBox>(form, "chkEnableTrackingGenerator").Text);
+
+                board.Dispose();
+                Assert.True(WaitFor(() => Get<Panel>(form, "pnlArduinoStatus").BackColor == Color.Red));
+                Assert.False(Get<CheckBox>(form, "chkEnableTrackingGenerator").Enabled);
+            }
+            finally { Close(form); board.Dispose(); }
+        }
+
+        [Fact]
+        public void PinsAppliedInTheOptionsDialog_ComeBackFromGetPins()
+        {
+            using (Board board = new Board("/dev/ttyUSB92"))
+            {
+                frmMain form = NewForm();
+                try
+                {
+                    Connect(form, board);
+                    // The dialog is modal: a timer picks the pins in it, then applies and closes it.
+                    System.Windows.Forms.Timer inDialog = new System.Windows.Forms.Timer { Interval = 100 };
+                    inDialog.Tick += (s, e) =>
+                    {
+                        inDialog.Stop();
+                        frmOptionsDialogue dialog = form.optionsDialogue;
+                        Get<ComboBox>(dialog, "cmbClockPin").SelectedItem = "5";
+                        Get<ComboBox>(dialog, "cmbDataPin").SelectedItem = "6";
+                        Get<ComboBox>(dialog, "cmbResetPin").SelectedItem = "7";
+                        Get<ComboBox>(dialog, "cmbUpdatePin").SelectedItem = "12";
+                        Get<ComboBox>(dialog, "cmbSyncPin").SelectedItem = "13";
+                        Click(Get<Button>(dialog, "btnApply"));
+                        Click(Get<Button>(dialog, "btnClose"));
+                    };
+                    inDialog.Start();
+                    Click(form.btnOptions);
+
+                    Click(Get<Button>(form, "btnDDSgetPins"));
+                    Assert.True(WaitFor(() => Get<TextBox>(form, "txtArduinoReply").Text == "clk=5 data=6 rst=7 upd=12 sync=13"));
+                }
+                finally { Close(form); }
+            }
+        }
+
+        [Fact]
+        public void SpotFrequency_AndTrackStartStop_ReachTheBoard()
+        {
+            using (Board board = new Board("/dev/ttyUSB93"))
+            {
+                frmMain form = NewForm();
+                try
+                {
+                    Connect(form, board);
+                    Click(Get<RadioButton>(form, "rbTrackGenSpot"));
+                    TextBox spot = Get<TextBox>(form, "txtTrackgenSpotFreq");
+                    spot.Text = "12.5";
+                    typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(spot, new object[] { new KeyPressEventArgs((char)13) });
+                    Assert.True(WaitFor(() => board.Value("output") == 12.5));
+                    Assert.Equal(2, board.Value("mode"));
+
+                    // Track mode sends the sweep's own range, in MHz like the spot frequency.
+                    Click(Get<RadioButton>(form, "rbTrackGenTrack"));
+                    Button startStop = Get<Button>(form, "btnStopStartSweep");
+                    Assert.True(startStop.Enabled);
+                    Click(startStop);
+                    Assert.True(WaitFor(() => board.Value("sweep") == 1));
+                    Assert.Equal(4, board.Value("mode"));
+                    Assert.Equal(form.sweepSettings.startFreqMHz, board.Value("startfreq"), 6);
+                    Assert.Equal(form.sweepSettings.stopFreqMHz, board.Value("stopfreq"), 6);
+                    Assert.Equal("Stop", startStop.Text);
+                    Click(startStop);
+                    Assert.True(WaitFor(() => board.Value("sweep") == 0));
+                }
+                finally { Close(form); }
+            }
+        }
+
+        [Fact]
+        public void WithNoPortChosen_ControlsStayDisabled_AndNothingIsSent()
+        {
+            using (Board board = new Board("/dev/ttyUSB94"))
+            {
+                frmMain form = NewForm();
+                try
+                {
+                    Get<NumericUpDown>(form, "nmDDS_PPMtrim").Value = 500;
+                    Assert.False(WaitFor(() => Get<Panel>(form, "pnlArduinoStatus").BackColor == Color.Green, 1500));
+                    foreach (string name in new[] { "chkEnableTrackingGenerator", "rbTrackGenSpot", "rbTrackGenTrack", "btnStopStartSweep", "btnDDSgetPins", "nmDDS_PPMtrim", "txtTrackgenSpotFreq" })
+                        Assert.False(Get<Control>(form, name).Enabled, name);
+                    Assert.Contains("\"received\": []", board.State);
+                }
+                finally { Close(form); }
+            }
+        }
+    }
+}
