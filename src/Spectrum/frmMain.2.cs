@@ -322,6 +322,20 @@ namespace Spectrum
          ***/
         public void applyAllSettings(GlobalUserSettings gs)
         {
+            displayControlPanel.traces[0].TraceColour = Color.FromArgb(gs.Trace_M_Colour);
+            displayControlPanel.traces[1].TraceColour = Color.FromArgb(gs.Trace_1_Colour);
+            displayControlPanel.traces[2].TraceColour = Color.FromArgb(gs.Trace_2_Colour);
+            displayControlPanel.traces[3].TraceColour = Color.FromArgb(gs.Trace_3_Colour);
+            displayControlPanel.traces[4].TraceColour = Color.FromArgb(gs.Trace_4_Colour);
+            displayControlPanel.RefreshTracePanelColours();
+            displayControlPanel.markers[0].MarkerColour = Color.FromArgb(gs.Marker_A_Colour);
+            displayControlPanel.markers[1].MarkerColour = Color.FromArgb(gs.Marker_B_Colour);
+            displayControlPanel.markers[2].MarkerColour = Color.FromArgb(gs.Marker_C_Colour);
+            displayControlPanel.markers[3].MarkerColour = Color.FromArgb(gs.Marker_D_Colour);
+            displayControlPanel.markers[4].MarkerColour = Color.FromArgb(gs.Marker_F_Colour);
+            displayControlPanel.PeakMarker.MarkerColour = Color.FromArgb(gs.Peak_Marker_Colour);
+            displayControlPanel.Display.ScopeDisp.ScreenColour = Color.FromArgb(gs.Screen_Colour);
+            displayControlPanel.Display.ScopeDisp.GraticuleColour = Color.FromArgb(gs.Graticule_Colour);
         }
 
         /*** 

@@ -55,6 +55,7 @@ namespace Spectrum
                 // Close() because OptionsFormClosing reads it to decide whether to copy
                 // workSettings over the restored values.
                 copySettings(ref rollbackSettings, ref currentUserSettings);
+                applyAllSettings(currentUserSettings);
                 cancelPressed = true;
                 optionsDialogue.Close();
                 btnOptions.Enabled = true;

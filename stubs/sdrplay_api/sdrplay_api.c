@@ -140,13 +140,14 @@ static int lnaGainReduction(int state)
     return state * LNA_MAX_GR_DB / (lnaStates() - 1);
 }
 
-/* Output sample rate: fs for zero IF, fs/4 for the 2.048 MHz IF, fs/3 for 1.62 MHz, fs/2 for 450 kHz. */
+/* Output sample rate: fs for zero IF, fs/4 for the 2.048 MHz IF, fs/3 for 1.62 MHz, for 450 kHz fs/2
+   with the 600 kHz filter and fs/4 with the narrower ones (as the sweep's CalcResolutionBandwidth expects). */
 static double outputRate(const Receiver *r)
 {
     switch (r->ifKHz) {
     case 2048: return r->fsHz / 4;
     case 1620: return r->fsHz / 3;
-    case 450: return r->fsHz / 2;
+    case 450: return r->bwKHz < 600 ? r->fsHz / 4 : r->fsHz / 2;
     default: return r->fsHz;
     }
 }

@@ -11,8 +11,16 @@ namespace Spectrum.Tests
 {
     // frmMain's dialogs, opened through its buttons; the modal ones are answered by a timer that
     // runs inside their message loops.
+    [Collection("MainForm")]
     public class DialogTests
     {
+        readonly frmMain form;
+
+        public DialogTests(MainFormFixture fx)
+        {
+            form = fx.frm;
+        }
+
         static T Get<T>(object o, string name)
         {
             return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
@@ -26,8 +34,7 @@ namespace Spectrum.Tests
         [Fact]
         public void DelimiterChosenInCsvOptions_SeparatesTheSnapshotFile()
         {
-            TestHost.Init();
-            frmMain form = new frmMain();
+            // FileDataDump's own path (MONO_IOMAP=all maps its backslashes)
             string file = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\RSP Spectrum Analyser\\DataDump\\DialogTest_1.csv";
             File.Delete(file);
             System.Windows.Forms.Timer user = new System.Windows.Forms.Timer { Interval = 100 };
@@ -52,8 +59,8 @@ namespace Spectrum.Tests
             user.Start();
             try
             {
-                form.Show();
                 Click(Get<Button>(form, "btnStart"));
+                // a second of sweeping, with the form's messages pumped
                 Stopwatch watch = Stopwatch.StartNew();
                 while (watch.ElapsedMilliseconds < 1000)
                 {
@@ -74,9 +81,6 @@ namespace Spectrum.Tests
             {
                 user.Stop();
                 Click(Get<Button>(form, "btnStop"));
-                typeof(frmMain).GetMethod("frmMain_FormClosing", BindingFlags.NonPublic | BindingFlags.Instance)
-                    .Invoke(form, new object[] { form, new FormClosingEventArgs(CloseReason.UserClosing, false) });
-                form.Dispose();
             }
         }
     }

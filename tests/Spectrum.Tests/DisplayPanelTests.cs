@@ -11,17 +11,18 @@ namespace Spectrum.Tests
     // The display panel as frmMain sets it up (Init with a display), fed blocks the way the sweep
     // hands them over. The plot is 400 pixels wide over 90-110 MHz and blocks are 4000 bins, so bin
     // b lands on pixel b / 10 at 90 + b / 200 MHz.
+    [Collection("MainForm")]
     public class DisplayPanelTests
     {
-        static frmMain form;
+        readonly frmMain form;
 
-        static DisplayControlPanel NewPanel()
+        public DisplayPanelTests(MainFormFixture fx)
         {
-            if (form == null)
-            {
-                TestHost.Init();
-                form = new frmMain();
-            }
+            form = fx.frm;
+        }
+
+        DisplayControlPanel NewPanel()
+        {
             // frmMain initialises its panel before it is itself initialised
             var panel = new DisplayControlPanel();
             form.appInitialised = false;

@@ -8,26 +8,10 @@ using Xunit;
 namespace Spectrum.Tests
 {
     // One frmMain, started as the program starts it, holds the stand-in receiver for these tests.
-    public class MainFormFixture : IDisposable
-    {
-        public frmMain frm;
-
-        public MainFormFixture()
-        {
-            TestHost.Init();
-            frm = new frmMain();
-            frm.Show();
-        }
-
-        public void Dispose()
-        {
-            frm.Close();
-        }
-    }
-
     // RSPClass as frmMain drives it, against the receiver stand-in (default carriers: 10.1 MHz at
     // -40 dBm, 10.3 MHz at -70 dBm); and the gains editor that edits its gain table.
-    public class RSPClassTests : IClassFixture<MainFormFixture>
+    [Collection("MainForm")]
+    public class RSPClassTests
     {
         readonly frmMain frm;
         readonly RSPClass rsp;

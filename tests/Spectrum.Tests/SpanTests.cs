@@ -7,8 +7,16 @@ namespace Spectrum.Tests
 {
     // The 20 span presets as the span buttons select them (setSpan), in each IF mode and zero-IF
     // sample rate the span enables, with the largest NFFT on the list (check_NFFT caps it per span).
+    [Collection("MainForm")]
     public class SpanTests
     {
+        readonly frmMain frm;
+
+        public SpanTests(MainFormFixture fx)
+        {
+            frm = fx.frm;
+        }
+
         static T Get<T>(frmMain frm, string name)
         {
             return (T)typeof(frmMain).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(frm);
@@ -26,9 +34,9 @@ namespace Spectrum.Tests
         public void EverySpanSweepsItsWidthAboutTheCentreWithinTheSweepBuffer()
         {
             double[] spans = { 0.001, 0.002, 0.005, 0.01, 0.02, 0.05, 0.1, 0.2, 0.5, 1, 2, 5, 10, 20, 50, 100, 200, 500, 1000, 2000 };
-            string[,] modes = { { "rbIF_2048", "rbIFfreqClicked" }, { "rbIF_450", "rbIFfreqClicked" }, { "rbIF_Zero", "rbIFfreqClicked" }, { "rbSampleRate_8", "rbSampleRate_8_Click" } };
-            TestHost.Init();
-            frmMain frm = new frmMain();
+            // button, its click handler, the IF button that enables it
+            string[,] modes = { { "rbIF_2048", "rbIFfreqClicked", "rbIF_2048" }, { "rbIF_450", "rbIFfreqClicked", "rbIF_450" },
+                { "rbIF_Zero", "rbIFfreqClicked", "rbIF_Zero" }, { "rbSampleRate_8", "rbSampleRate_8_Click", "rbIF_Zero" } };
             frmMain.SweepEventArgs sweep = null;
             frm.sweepControl.sweepEndEvent += e => sweep = e;
             Get<ComboBox>(frm, "cmbNFFT").SelectedIndex = 8;
@@ -39,7 +47,7 @@ namespace Spectrum.Tests
                 for (int m = 0; m < 4; m++)
                 {
                     RadioButton rb = Get<RadioButton>(frm, modes[m, 0]);
-                    if (!Get<RadioButton>(frm, m == 3 ? "rbIF_Zero" : modes[m, 0]).Enabled)
+                    if (!Get<RadioButton>(frm, modes[m, 2]).Enabled)
                         continue;
                     rb.Checked = true;
                     Call(frm, modes[m, 1], rb, EventArgs.Empty);
@@ -61,7 +69,6 @@ namespace Spectrum.Tests
                     Assert.InRange(shownBins * rbw, spans[i] * 1e6 - rbw, spans[i] * 1e6 + rbw);
                 }
             }
-            frm.rsp.sdrPlay.ReleaseDevice();
         }
     }
 }

@@ -31,4 +31,26 @@ namespace Spectrum.Tests
             }
         }
     }
+
+    // One frmMain, as Program creates it, shared by every test that needs the program: the program
+    // keeps static state and the stand-in has one receiver. Closing it releases the receiver.
+    public class MainFormFixture : IDisposable
+    {
+        public frmMain frm;
+
+        public MainFormFixture()
+        {
+            TestHost.Init();
+            frm = new frmMain();
+            frm.Show();
+        }
+
+        public void Dispose()
+        {
+            frm.Close();
+        }
+    }
+
+    [CollectionDefinition("MainForm")]
+    public class MainFormCollection : ICollectionFixture<MainFormFixture> { }
 }

@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Globalization;
 using System.IO;
-using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
@@ -16,8 +15,16 @@ namespace Spectrum.Tests
     // The tracking generator's serial link, through frmMain's controls, against the board stand-in
     // (stubs/trackgen/trackgen.py). Under Mono the test process opens the stand-in's port only with
     // its preload: LD_PRELOAD=$(python3 stubs/trackgen/trackgen.py --shim).
+    [Collection("MainForm")]
     public class TrackGenTests
     {
+        readonly frmMain form;
+
+        public TrackGenTests(MainFormFixture fx)
+        {
+            form = fx.frm;
+        }
+
         // The board stand-in on its own port; what it holds and has received is in its state file.
         sealed class Board : IDisposable
         {
@@ -66,6 +73,11 @@ namespace Spectrum.Tests
             typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { EventArgs.Empty });
         }
 
+        void Call(string method, params object[] args)
+        {
+            typeof(frmMain).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, args);
+        }
+
         // Waits with the form's messages pumped, so its timers run.
         static bool WaitFor(Func<bool> done, int ms = 5000)
         {
@@ -78,48 +90,48 @@ namespace Spectrum.Tests
             return done();
         }
 
-        static frmMain NewForm()
-        {
-            TestHost.Init();
-            return new frmMain();
-        }
+        Color Status { get { return Get<Panel>(form, "pnlArduinoStatus").BackColor; } }
 
-        // The form's own closing: it stops the sweep, closes the port and releases the receiver.
-        static void Close(frmMain form)
-        {
-            typeof(frmMain).GetMethod("frmMain_FormClosing", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(form, new object[] { form, new FormClosingEventArgs(CloseReason.UserClosing, false) });
-            form.Dispose();
-        }
-
-        // Chooses the board's port as a user does, waits for the green status and turns RF on.
-        static void Connect(frmMain form, Board board)
+        // Chooses the board's port as a user does, waits for the green status and turns RF on. The
+        // form lists the ports once, at its start, before this board was there: its port is added.
+        void Connect(Board board)
         {
             ComboBox ports = Get<ComboBox>(form, "cmbCommsPorts");
-            Assert.Contains(board.Port, ports.Items.Cast<object>());
+            if (!ports.Items.Contains(board.Port))
+                ports.Items.Add(board.Port);
             ports.SelectedItem = board.Port;
-            Assert.True(WaitFor(() => Get<Panel>(form, "pnlArduinoStatus").BackColor == Color.Green));
+            Assert.True(WaitFor(() => Status == Color.Green));
             CheckBox rf = Get<CheckBox>(form, "chkEnableTrackingGenerator");
             Assert.True(rf.Enabled);
             Click(rf);
             Assert.True(WaitFor(() => board.Value("rf") == 1));
         }
 
+        // Back to the state the form starts in: the port closed, and RF off as the constructor sets it.
+        void Disconnect()
+        {
+            Call("closeCommsPort");
+            Get<CheckBox>(form, "chkEnableTrackingGenerator").Checked = false;
+            Call("chkEnableTrackingGenerator_Click", null, null);
+            Assert.True(WaitFor(() => Status == Color.Red));
+        }
+
         [Fact]
         public void ChoosingTheBoardsPort_TurnsStatusGreen_UntilItsHeartbeatsStop()
         {
-            Board board = new Board("/dev/ttyUSB91");
-            frmMain form = NewForm();
-            try
+            using (Board board = new Board("/dev/ttyUSB91"))
             {
-                Connect(form, board);
-                Assert.Equal("RF On", Get<CheckBox>(form, "chkEnableTrackingGenerator").Text);
+                try
+                {
+                    Connect(board);
+                    Assert.Equal("RF On", Get<CheckBox>(form, "chkEnableTrackingGenerator").Text);
 
-                board.Dispose();
-                Assert.True(WaitFor(() => Get<Panel>(form, "pnlArduinoStatus").BackColor == Color.Red));
-                Assert.False(Get<CheckBox>(form, "chkEnableTrackingGenerator").Enabled);
+                    board.Dispose();
+                    Assert.True(WaitFor(() => Status == Color.Red));
+                    Assert.False(Get<CheckBox>(form, "chkEnableTrackingGenerator").Enabled);
+                }
+                finally { Disconnect(); }
             }
-            finally { Close(form); board.Dispose(); }
         }
 
         [Fact]
@@ -127,10 +139,9 @@ namespace Spectrum.Tests
         {
             using (Board board = new Board("/dev/ttyUSB92"))
             {
-                frmMain form = NewForm();
                 try
                 {
-                    Connect(form, board);
+                    Connect(board);
                     // The dialog is modal: a timer picks the pins in it, then applies and closes it.
                     System.Windows.Forms.Timer inDialog = new System.Windows.Forms.Timer { Interval = 100 };
                     inDialog.Tick += (s, e) =>
@@ -151,7 +162,7 @@ namespace Spectrum.Tests
                     Click(Get<Button>(form, "btnDDSgetPins"));
                     Assert.True(WaitFor(() => Get<TextBox>(form, "txtArduinoReply").Text == "clk=5 data=6 rst=7 upd=12 sync=13"));
                 }
-                finally { Close(form); }
+                finally { Disconnect(); }
             }
         }
 
@@ -160,10 +171,9 @@ namespace Spectrum.Tests
         {
             using (Board board = new Board("/dev/ttyUSB93"))
             {
-                frmMain form = NewForm();
                 try
                 {
-                    Connect(form, board);
+                    Connect(board);
                     Click(Get<RadioButton>(form, "rbTrackGenSpot"));
                     TextBox spot = Get<TextBox>(form, "txtTrackgenSpotFreq");
                     spot.Text = "12.5";
@@ -184,25 +194,20 @@ namespace Spectrum.Tests
                     Click(startStop);
                     Assert.True(WaitFor(() => board.Value("sweep") == 0));
                 }
-                finally { Close(form); }
+                finally { Disconnect(); }
             }
         }
 
         [Fact]
-        public void WithNoPortChosen_ControlsStayDisabled_AndNothingIsSent()
+        public void WithNoPortOpen_ControlsStayDisabled_AndNothingIsSent()
         {
             using (Board board = new Board("/dev/ttyUSB94"))
             {
-                frmMain form = NewForm();
-                try
-                {
-                    Get<NumericUpDown>(form, "nmDDS_PPMtrim").Value = 500;
-                    Assert.False(WaitFor(() => Get<Panel>(form, "pnlArduinoStatus").BackColor == Color.Green, 1500));
-                    foreach (string name in new[] { "chkEnableTrackingGenerator", "rbTrackGenSpot", "rbTrackGenTrack", "btnStopStartSweep", "btnDDSgetPins", "nmDDS_PPMtrim", "txtTrackgenSpotFreq" })
-                        Assert.False(Get<Control>(form, name).Enabled, name);
-                    Assert.Contains("\"received\": []", board.State);
-                }
-                finally { Close(form); }
+                Get<NumericUpDown>(form, "nmDDS_PPMtrim").Value += 500;
+                Assert.False(WaitFor(() => Status == Color.Green, 1500));
+                foreach (string name in new[] { "chkEnableTrackingGenerator", "rbTrackGenSpot", "rbTrackGenTrack", "btnStopStartSweep", "btnDDSgetPins", "nmDDS_PPMtrim", "txtTrackgenSpotFreq" })
+                    Assert.False(Get<Control>(form, name).Enabled, name);
+                Assert.Contains("\"received\": []", board.State);
             }
         }
     }
