@@ -317,7 +317,7 @@ namespace Spectrum
 			this.mtxtScreenShotNumber.Size = new System.Drawing.Size(48, 20);
 			this.mtxtScreenShotNumber.TabIndex = 13;
 			this.mtxtScreenShotNumber.ValidatingType = typeof(int);
-			this.mtxtScreenShotNumber.TextMaskFormat = System.Windows.Forms.MaskFormat.ExcludePromptAndLiterals;
+			this.mtxtScreenShotNumber.PromptChar = ' ';
 			this.mtxtScreenShotNumber.TextChanged += new System.EventHandler(this.mtxtScreenShotNumber_TextChanged);
 			// 
 			// chkUSAspelling

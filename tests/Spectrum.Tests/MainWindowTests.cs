@@ -279,7 +279,8 @@ namespace Spectrum.Tests
                         dialog.Trace_M_Colour = red;
                         Click(Get<Button>(dialog, "btnApply"));
                         seenAfterApply = Panel.traces[0].TraceColour.ToArgb();
-                        Click(Get<Button>(dialog, answer));
+                        // Cancel asks in a message box of its own: clicked after this tick, so the timer answers it
+                        dialog.BeginInvoke((Action)(() => Click(Get<Button>(dialog, answer))));
                     }
                     else if (open.GetType().Name == "MessageBoxForm")
                         open.DialogResult = DialogResult.Yes;

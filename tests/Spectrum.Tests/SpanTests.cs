@@ -38,7 +38,8 @@ namespace Spectrum.Tests
             string[,] modes = { { "rbIF_2048", "rbIFfreqClicked", "rbIF_2048" }, { "rbIF_450", "rbIFfreqClicked", "rbIF_450" },
                 { "rbIF_Zero", "rbIFfreqClicked", "rbIF_Zero" }, { "rbSampleRate_8", "rbSampleRate_8_Click", "rbIF_Zero" } };
             frmMain.SweepEventArgs sweep = null;
-            frm.sweepControl.sweepEndEvent += e => sweep = e;
+            frmMain.SweepControl.SweepEndEventHandler seen = e => sweep = e;
+            frm.sweepControl.sweepEndEvent += seen;
             Get<ComboBox>(frm, "cmbNFFT").SelectedIndex = 8;
 
             for (int i = 0; i < 20; i++)
@@ -69,6 +70,13 @@ namespace Spectrum.Tests
                     Assert.InRange(shownBins * rbw, spans[i] * 1e6 - rbw, spans[i] * 1e6 + rbw);
                 }
             }
+
+            // back to the start-up sweep for the other tests of the shared form
+            frm.sweepControl.sweepEndEvent -= seen;
+            frm.setSpan(9);
+            Get<RadioButton>(frm, "rbIF_2048").Checked = true;
+            Call(frm, "rbIFfreqClicked", Get<RadioButton>(frm, "rbIF_2048"), EventArgs.Empty);
+            Get<ComboBox>(frm, "cmbNFFT").SelectedIndex = 4;
         }
     }
 }
