@@ -3,6 +3,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using Spectrum;
 using Xunit;
+using static Spectrum.Tests.TestHost;
 using ZalteBex;
 
 namespace Spectrum.Tests
@@ -10,16 +11,6 @@ namespace Spectrum.Tests
     // The centre-frequency control and the numeric box, driven through the events a user's keys and wheel raise.
     public class ControlTests
     {
-        static void Raise(Control c, string method, object args)
-        {
-            typeof(Control).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new[] { args });
-        }
-
-        static T Field<T>(object o, string name)
-        {
-            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
-        }
-
         [Fact]
         public void CentreFreqControl_TypedDigitsAndWheelChangeValueWithinLimits()
         {
@@ -27,8 +18,8 @@ namespace Spectrum.Tests
             var seen = new List<double>();
             ctl.FreqChangeEvent += (s, e) => seen.Add(e.value);
             ctl.Value = 10.0;
-            TextBox tens = Field<TextBox>(ctl, "txtD8");
-            TextBox thousands = Field<TextBox>(ctl, "txtD10");
+            TextBox tens = Get<TextBox>(ctl, "txtD8");
+            TextBox thousands = Get<TextBox>(ctl, "txtD10");
 
             // A left click on the tens digit enters edit mode; typing 4 replaces the 1 of 10.
             Raise(tens, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));

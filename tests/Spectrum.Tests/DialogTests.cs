@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
+using static Spectrum.Tests.TestHost;
 
 namespace Spectrum.Tests
 {
@@ -19,16 +20,6 @@ namespace Spectrum.Tests
         public DialogTests(MainFormFixture fx)
         {
             form = fx.frm;
-        }
-
-        static T Get<T>(object o, string name)
-        {
-            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
-        }
-
-        static void Click(Control c)
-        {
-            typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { EventArgs.Empty });
         }
 
         [Fact]

@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using Spectrum;
 using Xunit;
+using static Spectrum.Tests.TestHost;
 using ZalteBex;
 
 namespace Spectrum.Tests
@@ -50,16 +51,6 @@ namespace Spectrum.Tests
                 panel.DataReadyEventHandler(new frmMain.SweepEventArgs(block, block.Length, false, 1, 1, true, 1.0, 0));
                 panel.DisplayUpdate();
             }
-        }
-
-        static T Get<T>(DisplayControlPanel panel, string name)
-        {
-            return (T)typeof(DisplayControlPanel).GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(panel);
-        }
-
-        static void Raise(Control c, string method, EventArgs args)
-        {
-            typeof(Control).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { args });
         }
 
         static void Click(DisplayControlPanel panel, string name)

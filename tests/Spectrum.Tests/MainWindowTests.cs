@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
+using static Spectrum.Tests.TestHost;
 using ZalteBex;
 
 namespace Spectrum.Tests
@@ -27,27 +28,6 @@ namespace Spectrum.Tests
             get { return Get<DisplayControlPanel>(frm, "displayControlPanel"); }
         }
 
-        static T Get<T>(object o, string name)
-        {
-            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
-        }
-
-        static void Click(Control c)
-        {
-            typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { EventArgs.Empty });
-        }
-
-        static bool Pump(Func<bool> done, int ms = 5000)
-        {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!done() && watch.ElapsedMilliseconds < ms)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-            return done();
-        }
-
         void SetCentre(double mhz)
         {
             CentreFreqUserControl ctl = Get<CentreFreqUserControl>(frm, "usrCentreFreqControl");
@@ -66,9 +46,9 @@ namespace Spectrum.Tests
             try
             {
                 Click(Get<Button>(frm, "btnStart"));
-                Assert.True(Pump(() => sweeps > 3));
+                Assert.True(WaitFor(() => sweeps > 3));
                 TraceClass main = Panel.traces[0];
-                Assert.True(Pump(() => main.DisplayBuffItems > 0));
+                Assert.True(WaitFor(() => main.DisplayBuffItems > 0));
                 int peak = Enumerable.Range(0, main.DisplayBuffItems).OrderByDescending(i => main.DisplayBuff[i]).First();
                 Assert.InRange(Panel.ScopeDisp.XRealToVirt(peak), 10.097, 10.103);
                 Assert.InRange(main.DisplayBuff[peak], -42.0, -38.0);
@@ -78,9 +58,9 @@ namespace Spectrum.Tests
                 Click(Get<Button>(frm, "btnStop"));
                 frmMain.BlockReadyToPlotEvent -= counter;
             }
-            Pump(() => false, 300);
+            WaitFor(() => false, 300);
             int stopped = sweeps;
-            Pump(() => false, 500);
+            WaitFor(() => false, 500);
             Assert.Equal(stopped, sweeps);
         }
 
@@ -149,7 +129,7 @@ namespace Spectrum.Tests
             CheckBox offset = Get<CheckBox>(frm, "chkInputOffsetEnable");
             Click(trim);
             Click(offset);
-            Pump(() => frm.sweepControl.dBmInputTrimEnabled && frm.sweepControl.InputOffsetDBmEnabled);
+            WaitFor(() => frm.sweepControl.dBmInputTrimEnabled && frm.sweepControl.InputOffsetDBmEnabled);
             Assert.Equal("On", trim.Text);
             Assert.Equal(5.0, frm.sweepControl.dBmInputTrim);
             Assert.Equal(-3.0, frm.sweepControl.InputOffsetDBm);
@@ -164,7 +144,7 @@ namespace Spectrum.Tests
             Get<NumericUpDown>(frm, "nmDBmInputTrim").Value = 0;
             Get<NumericUpDown>(frm, "nmInputOffsetDBm").Value = 0;
             Get<NumericUpDown>(frm, "nmSDR_PPM_Correction").Value = 0;
-            Pump(() => !frm.sweepControl.dBmInputTrimEnabled);
+            WaitFor(() => !frm.sweepControl.dBmInputTrimEnabled);
         }
 
         [Fact]

@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
+using static Spectrum.Tests.TestHost;
 
 namespace Spectrum.Tests
 {
@@ -23,13 +24,6 @@ namespace Spectrum.Tests
             rsp.sdr_Start();
         }
 
-        static bool WaitFor(Func<bool> done)
-        {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!done() && watch.ElapsedMilliseconds < 3000)
-                Thread.Sleep(5);
-            return done();
-        }
 
         // The spectrum (dB, fft-shifted) of the next NFFT samples the receiver hands out.
         double[] NextSpectrum(out double freqMHz)

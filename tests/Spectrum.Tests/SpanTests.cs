@@ -2,6 +2,7 @@ using System;
 using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
+using static Spectrum.Tests.TestHost;
 
 namespace Spectrum.Tests
 {
@@ -15,11 +16,6 @@ namespace Spectrum.Tests
         public SpanTests(MainFormFixture fx)
         {
             frm = fx.frm;
-        }
-
-        static T Get<T>(frmMain frm, string name)
-        {
-            return (T)typeof(frmMain).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(frm);
         }
 
         static void Call(object o, string method, params object[] args)

@@ -1,5 +1,9 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
 using Microsoft.Win32;
 using Xunit;
 
@@ -13,6 +17,35 @@ namespace Spectrum.Tests
     public static class TestHost
     {
         static readonly object initLock = new object();
+
+        // A private field of a form or control, as the program's own code sees it
+        public static T Get<T>(object o, string name)
+        {
+            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
+        }
+
+        // Raises a control's event as the user's input does (OnClick, OnMouseDown, OnKeyPress...)
+        public static void Raise(Control c, string method, object args)
+        {
+            typeof(Control).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new[] { args });
+        }
+
+        public static void Click(Control c)
+        {
+            Raise(c, "OnClick", EventArgs.Empty);
+        }
+
+        // Waits with the form's messages pumped, so its timers run.
+        public static bool WaitFor(Func<bool> done, int ms = 5000)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!done() && watch.ElapsedMilliseconds < ms)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            return done();
+        }
         static bool initialised;
 
         public static void Init()

@@ -9,6 +9,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
+using static Spectrum.Tests.TestHost;
 
 namespace Spectrum.Tests
 {
@@ -63,31 +64,9 @@ namespace Spectrum.Tests
             }
         }
 
-        static T Get<T>(object o, string name)
-        {
-            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
-        }
-
-        static void Click(Control c)
-        {
-            typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { EventArgs.Empty });
-        }
-
         void Call(string method, params object[] args)
         {
             typeof(frmMain).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, args);
-        }
-
-        // Waits with the form's messages pumped, so its timers run.
-        static bool WaitFor(Func<bool> done, int ms = 5000)
-        {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!done() && watch.ElapsedMilliseconds < ms)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-            return done();
         }
 
         Color Status { get { return Get<Panel>(form, "pnlArduinoStatus").BackColor; } }
