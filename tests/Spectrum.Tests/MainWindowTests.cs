@@ -186,6 +186,24 @@ namespace Spectrum.Tests
         }
 
         [Fact]
+        public void ClockSpurReduction_RemovesThe24MHzSpurFromABlock()
+        {
+            CheckBox spurs = Get<CheckBox>(frm, "chkEnableClockSpurReduction");
+            spurs.Checked = true;
+            Assert.Equal("On", spurs.Text);
+            SetCentre(24.0);
+            frmMain.SweepSettings s = frm.sweepControl.currentSettings;
+            s.currentFreqMHz = 24.0;
+            double[] block = Enumerable.Repeat(-100.0, s.sweepNFFT).ToArray();
+            block[s.sweepNFFT / 2] = -20.0;
+            typeof(frmMain.SweepControl).GetMethod("removeClockSpurs", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(frm.sweepControl, new object[] { block, s.sweepNFFT });
+            Assert.True(block.Max() < -99.0);
+            spurs.Checked = false;
+            SetCentre(10.0);
+        }
+
+        [Fact]
         public void HideControls_LeavesOnlyTheDisplay()
         {
             CheckBox hide = Get<CheckBox>(frm, "chkHideControlPanels");
