@@ -12,7 +12,8 @@
  * Samples clip at full scale; clipping raises the overload event.
  *
  * Environment (read by GetDevices and Init):
- *   RX_HW_ID     hardware id: 1 RSP1, 2 RSP2, 3 RSPduo, 4 RSPdx, 255 RSP1A (default 255)
+ *   RX_HW_ID     hardware id: 1 RSP1, 2 RSP2, 3 RSPduo, 4 RSPdx, 255 RSP1A (default 255),
+ *                0 for no receiver (none is listed)
  *   RX_SERIAL    serial number (default STANDIN001)
  *   RX_CARRIERS  carriers as MHz:dBm pairs, comma separated (default "10.1:-40,10.3:-70";
  *                empty for noise only)
@@ -410,7 +411,7 @@ int sdrplay_api_GetDevices(DeviceT *devices, unsigned int *numDevs, unsigned int
     if (maxDevs == 0)
         return Success;
     pthread_mutex_lock(&lock);
-    if (!selected) {   /* a selected receiver is not listed */
+    if (!selected && !(hw && atoi(hw) == 0)) {   /* a selected receiver is not listed */
         memset(&device, 0, sizeof device);
         strncpy(device.SerNo, serial ? serial : "STANDIN001", sizeof device.SerNo - 1);
         device.hwVer = (unsigned char)(hw ? atoi(hw) : 255);
