@@ -77,7 +77,9 @@ namespace Spectrum
         // One row for each level of the display's reference level list (20 to -100 dBm). The level
         // shown does not depend on these values (see m_gRdBsystem); they set how strong a signal
         // can be before the receiver overloads: the higher the reference level, the more gain
-        // reduction. LNA states are an RSP1A's (0-9); a model with fewer uses its highest.
+        // reduction. LNA states are an RSP1A's (0-9); sdr_SetReferenceLevelGains maps them to
+        // the same share of the model's own range.
+        public const int gainTableMaxLNAstate = 9;
         public GainTableEntry[] gainTable = new GainTableEntry[]
         {
             new GainTableEntry(20, 9, 40), new GainTableEntry(10, 9, 40), new GainTableEntry(0, 9, 40),
@@ -300,7 +302,7 @@ namespace Spectrum
         public void sdr_SetReferenceLevelGains(double refdBm, bool force)
         {
             GainTableEntry g = gainTable[sdr_getGainTableIndex(refdBm)];
-            int lnaState = Math.Min(g.LNAstate, sdr_maxLNAstate());
+            int lnaState = (int)Math.Round((double)g.LNAstate * sdr_maxLNAstate() / gainTableMaxLNAstate);
 
             if (force || (g.IFgainReduction != sdrPlay.RSP_IFGainReduction) || (lnaState != sdrPlay.RSP_LNAGainReduction))
             {

@@ -19,7 +19,7 @@ namespace Spectrum
 			this.frm = frm;
 			rsp = frm.rsp;
 
-			nmLNAstate.Maximum = rsp.sdr_maxLNAstate();
+			nmLNAstate.Maximum = RSPClass.gainTableMaxLNAstate;
 			foreach (RSPClass.GainTableEntry g in rsp.gainTable)
 				lstReferenceLevels.Items.Add(g.referenceLevel.ToString() + " dBm");
 			lstReferenceLevels.SelectedIndex = rsp.sdr_getGainTableIndex(frm.refLevel_dBm);

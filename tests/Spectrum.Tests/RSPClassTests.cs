@@ -124,6 +124,42 @@ namespace Spectrum.Tests
             Assert.InRange(level[1] - level[0], -1.0, 1.0);
         }
 
+        // Chooses the receiver again from the device list, as the user does, with the stand-in
+        // set to another model (null: its default, the RSP1A).
+        void SelectReceiver(string hwId)
+        {
+            Environment.SetEnvironmentVariable("RX_HW_ID", hwId);
+            typeof(frmMain).GetMethod("cmbAvailableRSPlist_SelectedIndexChanged", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(frm, new object[] { null, EventArgs.Empty });
+            rsp.sdr_Start();
+        }
+
+        [Fact]
+        public void OtherModel_GetsTheTablesLNAreduction_NoOverload_LevelRight()
+        {
+            // An RSPdx has LNA states 0-27: the table's RSP1A state 3 at -60 dBm stands for its 9.
+            SelectReceiver("4");
+            try
+            {
+                Assert.Equal(RSPClass.mir_sdr_DeviceType_t.RSPdx, rsp.sdr_RSPdeviceType);
+                rsp.fsMHz = 8.192;
+                rsp.IFtype = RSPClass.mir_sdr_If_kHzT.mir_sdr_IF_2_048;
+                rsp.bwType = RSPClass.mir_sdr_Bw_MHzT.mir_sdr_BW_1_536;
+                rsp.sdr_setRxFreqMHz(10.0);
+                frm.setGainReduction(-60, false);
+                Assert.Equal(9, rsp.sdrPlay.RSP_LNAGainReduction);
+
+                double freqMHz;
+                double[] db = NextSpectrum(out freqMHz);
+                rsp.sdr_getCurrentGainReduction();
+                Assert.InRange(db[Peak(db)] - rsp.m_gRdBsystem, -41.0, -39.0);
+                Assert.True(WaitFor(() => !rsp.ADC_Overload_flag, 1000));
+            }
+            finally
+            {
+                SelectReceiver(null);
+            }
+        }
+
         [Fact]
         public void PauseStreaming_StopsTheEvents_ClearingItResumes()
         {
