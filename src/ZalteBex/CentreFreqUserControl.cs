@@ -214,7 +214,7 @@ namespace ZalteBex
 
             // Four integer and six fraction digits match the ten decades. The format rounds to six
             // decimals, so small binary errors left by repeated 0.000001 steps do not show.
-            String valStr = mValue.ToString("0000.000000");
+            String valStr = mValue.ToString("0000.000000", System.Globalization.CultureInfo.InvariantCulture);
 
             stringToDecades(valStr);
 

@@ -756,10 +756,8 @@ namespace ZalteBex
                 if (differentialModeEnabled == true)
                 {                    
                     // Process the reference trace first, so all differential calculations are based off its display data
-                    // This logic determines whether we're processing the average of the trace, or the raw data that's down
-                    // At the moment, I don't know if we should calculate the differential based off the average of the 
-                    // reference trace, or the data from the latest sweep only....
-                    if (traces[traceNum].DisplayAverageTrace == true)
+                    // The reference trace's own mode decides whether its average or its latest raw data is used
+                    if (traces[currentReferenceTrace].DisplayAverageTrace == true)
                     {
                         Resample(traces[currentReferenceTrace].AverageBuff, traces[currentReferenceTrace].DisplayBuff, RawBuffNumPoints, Display.pbDisplay.Width, MagFactor, Offset, true);
                     }

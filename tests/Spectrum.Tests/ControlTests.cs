@@ -41,6 +41,19 @@ namespace Spectrum.Tests
             Assert.Equal(0.0, ctl.Value, 6);
 
             Assert.Equal(new[] { 40.0, 2000.0, 5.0, 0.0 }, seen);
+
+            // Under a locale with a decimal comma the digits show as before
+            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                ctl.Value = 12.5;
+                Assert.Equal("5", Get<TextBox>(ctl, "txtD6").Text);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -162,6 +162,11 @@ namespace Spectrum.Tests
             Assert.Equal(20, panel.traces[1].DisplayBuff[200]);
             Assert.Equal(-70, panel.traces[0].DisplayBuff[200]);
 
+            // An averaging trace is measured against the raw reference's own data
+            Click(panel, "rbTrace_1_Avg");
+            Feed(panel, Block(-50));
+            Assert.Equal(20, panel.traces[1].DisplayBuff[200]);
+
             // With the offset the difference sits on the reference's mean level
             Click(panel, "chkTrace_1_DiffModeOffset");
             Feed(panel, Block(-50));
