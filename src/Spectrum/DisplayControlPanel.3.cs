@@ -250,6 +250,7 @@ namespace Spectrum
             mainFrm.sweepControl.resetSweep();
             traceControls[tNum].chkTrackGenTrace.Enabled = false;
             traceControls[tNum].chkTrackGenTrace.Checked = false;
+            traces[tNum].IsTrackgenTrace = false;
         }
 
         private void rbTrace_Peak_Click(System.Object sender, System.EventArgs e)
@@ -380,7 +381,7 @@ namespace Spectrum
                     // display buffer. Otherwise it follows the cursor's virtual Y.
                     if (markers[currentMarker].MagnitudeTrack)
                     {
-                        markers[currentMarker].Level = (Double)traces[aTrace].DisplayBuff[currentCursorArgs.CurY];
+                        markers[currentMarker].Level = (Double)traces[aTrace].DisplayBuff[currentCursorArgs.CurX];
                     }
                     else
                     {
@@ -406,7 +407,7 @@ namespace Spectrum
                 {
                     if (markers[currentMarker].MagnitudeTrack)
                     {
-                        markers[currentMarker].Level = (Double)traces[aTrace].DisplayBuff[currentCursorArgs.CurY];
+                        markers[currentMarker].Level = (Double)traces[aTrace].DisplayBuff[currentCursorArgs.CurX];
                     }
                     else
                     {
@@ -744,6 +745,7 @@ namespace Spectrum
             }
             catch (Exception ex)
             {
+                outFile.Dispose();
                 System.Windows.Forms.MessageBox.Show("CSV File error: " + ex.Message, errTitle);
                 return false;
             }

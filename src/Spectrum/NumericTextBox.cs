@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 
@@ -68,6 +69,7 @@ namespace Spectrum
             txtBox.Leave += new EventHandler(txtBox_Leave);
             txtBox.MouseWheel += new MouseEventHandler(txtBoxMouseWheel);
             mDecimalPaces = 1;
+            mEnabled = txtBox.Enabled;
             setFormatString();
             
 
@@ -80,6 +82,7 @@ namespace Spectrum
 
             if (txtBox.Text != "")
             {
+                mText = txtBox.Text;
                 updateValue();
             }
             else
@@ -89,8 +92,8 @@ namespace Spectrum
         }
 
         /// <summary>
-        /// Turning the menu on again adds another Popup handler and appends another seven items to
-        /// the shared menu, because menu is never cleared.
+        /// Turning the menu off clears the shared menu, so turning it on again builds the same
+        /// seven items afresh.
         /// </summary>
         private void setMenu()
         {
@@ -99,6 +102,7 @@ namespace Spectrum
                 if (txtBox.ContextMenu != null)
                 {
                     MenuItems = null;
+                    menu.MenuItems.Clear();
                     txtBox.ContextMenu = null;
                     menu.Popup -= new EventHandler(MenuPopup);
                 }
@@ -205,7 +209,7 @@ namespace Spectrum
 
         private void updateTextBox()
         {
-            mText = mValue.ToString(formatString);
+            mText = mValue.ToString(formatString, CultureInfo.InvariantCulture);
             txtBox.Text = mText;
         }
         /// <summary>
@@ -215,7 +219,7 @@ namespace Spectrum
         {
             try
             {
-                mValue = Convert.ToDouble(mText);
+                mValue = Convert.ToDouble(mText, CultureInfo.InvariantCulture);
             }
             catch
             {

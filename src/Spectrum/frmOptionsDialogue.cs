@@ -167,10 +167,16 @@ namespace Spectrum
             DDSupdatePin = defaults.DDSupdatePin;
             DDSclockPin = defaults.DDSclockPin;
             DDSsyncOutPin = defaults.DDSsyncOutPin;
+            cmbResetPin.SelectedIndex = DDSresetPin - 2;
+            cmbDataPin.SelectedIndex = DDSdataPin - 2;
+            cmbUpdatePin.SelectedIndex = DDSupdatePin - 2;
+            cmbClockPin.SelectedIndex = DDSclockPin - 2;
+            cmbSyncPin.SelectedIndex = DDSsyncOutPin - 2;
 
             screenShotName = defaults.ScreenShotFileName;
             screenShotNumber = defaults.ScreenshotNumber;
             USAspelling = defaults.USAspelling;
+            chkUSAspelling.Checked = USAspelling;
 			useDefaultSettingsAtStartup = defaults.UseDefaultSettingsAtStartup;
 
 			populateControls();
@@ -327,10 +333,9 @@ namespace Spectrum
 
 			try
 			{
-				// The "00000" mask allows up to 99999, but ToUInt16 only accepts 0..65535. "70000"
-				// overflows, and an emptied box gives "", which throws a format error. Both land
-				// in the catch.
-				screenShotNumber = Convert.ToUInt16(mtxtScreenShotNumber.Text);
+				// The "00000" mask allows up to 99999, which ToInt32 takes. An emptied box gives "",
+				// which throws a format error and lands in the catch.
+				screenShotNumber = Convert.ToInt32(mtxtScreenShotNumber.Text);
 			}
 			catch
 			{

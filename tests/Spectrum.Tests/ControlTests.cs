@@ -46,6 +46,8 @@ namespace Spectrum.Tests
         [Fact]
         public void NumericBox_EnterRaisesClampedValue_AndRejectsLetters()
         {
+            // a box that already shows a number takes it as its value
+            Assert.Equal(12.5, new NumericTextBox(new TextBox { Text = "12.5" }).Value);
             var tb = new TextBox();
             var box = new NumericTextBox(tb, 40.0);
             box.DecimalPaces = 6;
@@ -55,10 +57,14 @@ namespace Spectrum.Tests
             var seen = new List<double>();
             box.NumericTextBoxEvent += (s, e) => seen.Add(e.value);
 
+            // typed under a comma locale: the box still reads and shows the dot its keys take
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
             tb.Text = "50.5";
             Raise(tb, "OnKeyPress", new KeyPressEventArgs((char)13));
             tb.Text = "120";
             Raise(tb, "OnKeyPress", new KeyPressEventArgs((char)13));
+            System.Threading.Thread.CurrentThread.CurrentCulture = culture;
             Assert.Equal("90.000000", tb.Text);
             Raise(tb, "OnMouseWheel", new MouseEventArgs(MouseButtons.None, 0, 0, 0, -120));
             Assert.Equal(new[] { 50.5, 90.0, 89.0 }, seen);
@@ -70,6 +76,13 @@ namespace Spectrum.Tests
             var secondPoint = new KeyPressEventArgs('.');
             Raise(tb, "OnKeyPress", secondPoint);
             Assert.True(secondPoint.Handled);
+
+            // the step menu turned off and on again: its last item is still the 10 Hz step
+            box.MenuEnabled = true;
+            box.MenuEnabled = false;
+            box.MenuEnabled = true;
+            box.menu.MenuItems[box.menu.MenuItems.Count - 1].PerformClick();
+            Assert.Equal(0.00001, box.ScrollDeltaValue);
         }
     }
 }

@@ -267,6 +267,7 @@ namespace Spectrum.Tests
             int red = System.Drawing.Color.Red.ToArgb();
             string answer = "btnCancel";
             int seenAfterApply = 0;
+            string shownAfterRestore = "";
             System.Windows.Forms.Timer user = new System.Windows.Forms.Timer { Interval = 100 };
             user.Tick += (s, e) =>
             {
@@ -274,6 +275,14 @@ namespace Spectrum.Tests
                 {
                     if (open is frmOptionsDialogue dialog && seenAfterApply == 0)
                     {
+                        // Restore Defaults (in the pass that Cancel undoes) shows the default clock pin 13 and UK spelling again
+                        if (answer == "btnCancel")
+                        {
+                            Get<ComboBox>(dialog, "cmbClockPin").SelectedIndex = 0;
+                            Get<CheckBox>(dialog, "chkUSAspelling").Checked = true;
+                            Click(Get<Button>(dialog, "btnRestoreDefaults"));
+                            shownAfterRestore = Get<ComboBox>(dialog, "cmbClockPin").Text + Get<CheckBox>(dialog, "chkUSAspelling").Checked;
+                        }
                         dialog.Trace_M_Colour = red;
                         Click(Get<Button>(dialog, "btnApply"));
                         seenAfterApply = Panel.traces[0].TraceColour.ToArgb();
@@ -288,6 +297,7 @@ namespace Spectrum.Tests
             try
             {
                 Click(frm.btnOptions);
+                Assert.Equal("13False", shownAfterRestore);
                 Assert.Equal(red, seenAfterApply);
                 Assert.Equal(own, Panel.traces[0].TraceColour.ToArgb());
                 Assert.Equal(own, frm.currentUserSettings.Trace_M_Colour);
