@@ -90,14 +90,14 @@ namespace Spectrum
 
             // After the factor changes, the average restarts from the current sweep, so old
             // weighting never mixes with the new count.
-            if (traceAverageReset)  // user has changed the average factor
+            if (traceAverageReset[traceNumber])  // user has changed the average factor
             {
                 for (int i = 0; i < traces[traceNumber].RawBuffItems; i++)
                 {
                     traces[traceNumber].AverageBuff[i] = traces[traceNumber].localRawBuff[i];
                 }
                 traces[traceNumber].currentAvgCount = 1;
-                traceAverageReset = false;
+                traceAverageReset[traceNumber] = false;
             }
 
             for (int i = startIdx; i < startIdx + subBlockLen; i++)
@@ -128,7 +128,8 @@ namespace Spectrum
         {
             string num = cmbNumSweepsToAverage.Text;
             numSweepsToAverage = Convert.ToDouble(num);
-            traceAverageReset = true;
+            for (int n = 0; n < traceAverageReset.Length; n++)
+                traceAverageReset[n] = true;
         }
 
         /// <summary>

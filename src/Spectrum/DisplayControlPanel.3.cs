@@ -246,7 +246,7 @@ namespace Spectrum
             traces[tNum].DisplayPeakTrace = false;
             // Tells the averaging code to restart, so the new average does not include sweeps
             // taken in another mode.
-            this.traceAverageReset = true;
+            this.traceAverageReset[tNum] = true;
             mainFrm.sweepControl.resetSweep();
             traceControls[tNum].chkTrackGenTrace.Enabled = false;
             traceControls[tNum].chkTrackGenTrace.Checked = false;

@@ -85,7 +85,7 @@ namespace Spectrum
 
         private bool peakBufferReset;
         private bool rawBufferReset;
-        private bool traceAverageReset;
+        private bool[] traceAverageReset = new bool[(int)TraceInfo.NumTraces];   // one restart flag per trace
 
         public bool differentialModeEnabled;
 

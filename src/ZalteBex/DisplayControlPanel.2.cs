@@ -20,14 +20,14 @@ namespace ZalteBex
             // On reset the average is seeded from the whole raw buffer, not just this sub-block,
             // so the first pass below blends each point with itself and leaves it unchanged,
             // because n=1 gives a factor of 0.
-            if (traceAverageReset)
+            if (traceAverageReset[traceNumber])
             {
                 for (int i = 0; i < traces[traceNumber].RawBuffItems; i++)
                 {
                     traces[traceNumber].AverageBuff[i] = traces[traceNumber].localRawBuff[i];
                 }
                 traces[traceNumber].currentAvgCount = 1;
-                traceAverageReset = false;
+                traceAverageReset[traceNumber] = false;
             }
 
             for (int currPoint = startIdx; currPoint < startIdx + subBlockLen; currPoint++)
@@ -64,8 +64,9 @@ namespace ZalteBex
             string val = cmbNumSweepsToAverage.Text;
             numSweepsToAverage = Convert.ToDouble(val);
             // A new sweep count restarts both the trace and the baseline averages, so that old
-            // samples weighted for the previous count are dropped.
-            traceAverageReset = true;
+            // samples weighted for the previous count are dropped, on every trace.
+            for (int n = 0; n < traceAverageReset.Length; n++)
+                traceAverageReset[n] = true;
             baselineAverageReset = true;
         }
         #endregion

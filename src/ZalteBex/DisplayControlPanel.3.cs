@@ -99,8 +99,8 @@ namespace ZalteBex
                 traces[index].DisplayAverageTrace = true;
                 traces[index].DisplayRawTrace = false;
                 traces[index].DisplayPeakTrace = false;
-                // traceAverageReset is set each time Average is chosen and is not cleared here.
-                traceAverageReset = true;
+                // The trace's restart flag is set each time Average is chosen and is not cleared here.
+                traceAverageReset[index] = true;
             }
             
         }

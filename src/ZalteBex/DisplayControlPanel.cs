@@ -91,7 +91,7 @@ namespace ZalteBex
         private double[] baselineTmpBuff = new double[65536];
         private double[] blockAverages = new double[16384];             // Blockwise average summation buffer
         private double baselineCurrentAvgCount = 1;             // how many averages have been done so far
-        public bool traceAverageReset;
+        public bool[] traceAverageReset = new bool[(int)Spectrum.TraceInfo.NumTraces];   // one restart flag per trace
 
         private object displayLock;                     // Thread safe operators on the metadata
 
