@@ -861,7 +861,7 @@ namespace Spectrum
                 if (differentialModeEnabled)
                 {
                     //refill reference buffer and compute mean level
-                    if (traces[traceNum].DisplayAverageTrace)
+                    if (traces[currentReferenceTrace].DisplayAverageTrace)
                     {
                         Resample(traces[currentReferenceTrace].AverageBuff, traces[currentReferenceTrace].DisplayBuff, RawBuffNumPoints, Display.pbDisplay.Width, MagFactor, Offset, true);
                     }
