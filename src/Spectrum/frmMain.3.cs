@@ -540,7 +540,10 @@ namespace Spectrum
                 chkAntennaA.Checked = false;
                 if (rsp.sdr_RSPdeviceType == RSPClass.mir_sdr_DeviceType_t.RSPdx)
                 {
-                    rsp.sdr_selectAntenna(1);
+                    lock (sweepControl.freqChangeLock)
+                    {
+                        rsp.sdr_selectAntenna(1);
+                    }
                 }
 
                 if (rsp.sdr_RSPdeviceType == RSPClass.mir_sdr_DeviceType_t.RSP2)
