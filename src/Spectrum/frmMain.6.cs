@@ -381,6 +381,8 @@ namespace Spectrum
 				//Ensure threads stopped first
 				singleSweepThreadCanRun = false;
 				multiSweepThreadCanRun = false;
+				// Wait for the previous sweep thread to exit, so it cannot run beside the new one.
+				if (SweepProcessThread != null) SweepProcessThread.Join();
 				Sweep_initialised = false;
 				//Size of buffers
 				BufSize = rsp.streamBuffSize;
@@ -628,8 +630,9 @@ namespace Spectrum
 					//Hold if init changing
 					localSweep_initialised = false;
 					// This is a busy-wait with no sleep. It spins while Sweep_initialised is
-					// false, but the check just above already returned in that case.
-					while (localSweep_initialised == false)
+					// false and the thread may run, but the check just above already returned
+					// in that case unless a stop came in between.
+					while ((localSweep_initialised == false) && (singleSweepThreadCanRun == true))
 					{
 						lock (mSweepLock)
 						{
@@ -752,7 +755,7 @@ namespace Spectrum
 					if (localSweep_initialised == false) return;
 					//Hold if init changing
 					localSweep_initialised = false;
-					while (localSweep_initialised == false)
+					while ((localSweep_initialised == false) && (multiSweepThreadCanRun == true))
 					{
 						lock (mSweepLock)
 						{

@@ -52,6 +52,12 @@ namespace Spectrum.Tests
                 int peak = Enumerable.Range(0, main.DisplayBuffItems).OrderByDescending(i => main.DisplayBuff[i]).First();
                 Assert.InRange(Panel.ScopeDisp.XRealToVirt(peak), 10.097, 10.103);
                 Assert.InRange(main.DisplayBuff[peak], -42.0, -38.0);
+
+                // a span change restarts the sweep: the old sweep thread has ended
+                Thread old = frmMain.SweepControl.SweepProcessThread;
+                Click(Get<RadioButton>(frm, "rb500khz"));
+                Assert.False(old.IsAlive);
+                Click(Get<RadioButton>(frm, "rb1mhz"));
             }
             finally
             {
