@@ -351,10 +351,10 @@ namespace Spectrum
             installLocation = ReadRegistryKey("InstallDir");
             // The DLL path is built only when InstallDir is found; otherwise an empty string is
             // returned.
-            if (installLocation != "")
+            if (!string.IsNullOrEmpty(installLocation))
             {
                 version = ReadRegistryKey("Version");
-                double value = Convert.ToDouble(version);
+                double.TryParse(version, out double value);
 
                 apiDllname = installLocation + "\\x86\\sdrplay_api.dll";
 
@@ -396,6 +396,7 @@ namespace Spectrum
                 catch (Exception)
                 {
                 }
+                regkey.Close();
             }
 
             return res;
@@ -819,6 +820,10 @@ namespace Spectrum
             nmSDR_PPM_Correction.Value = Convert.ToDecimal(currentUserSettings.sdr_PPM_Correction);
 
             nmDBmInputTrim.Value = Convert.ToDecimal(currentUserSettings.dBmInputTrim);
+            chkdBmTrimEnable.Checked = currentUserSettings.dBmInputTrimEnable;
+            chkdBmTrimEnable.Text = chkdBmTrimEnable.Checked ? "On" : "Off";
+            chkInputOffsetEnable.Checked = currentUserSettings.dBmInputOffsetEnable;
+            chkInputOffsetEnable.Text = chkInputOffsetEnable.Checked ? "On" : "Off";
 
             // Get the current centreFreqMHz (at this point it has been updated from then settings file)
             usrCentreFreqControl.Value = currentUserSettings.centreFreqMHz;
@@ -915,6 +920,7 @@ namespace Spectrum
 
             optionsDialogue = new frmOptionsDialogue(this, ref workSettings, ref defaultSettings);
             optionsDialogue.ShowDialog();
+            optionsDialogue.Dispose();
         }
 
         /*** 

@@ -946,6 +946,7 @@ namespace Spectrum
                 // save setting now
                 SettingsFileControl.saveSettings(ref currentUserSettings, ref sweepSettings, "CurrentSettings.ini");
             }
+            frmCSV.Dispose();
         }
 
         private void chkEnableClockSpurReduction_CheckedChanged(object sender, EventArgs e)
