@@ -90,6 +90,8 @@ namespace Spectrum
 
             // Initialise form controls with default values      
             cmbNFFT.SelectedIndex = 2;
+            // The window list follows the window function values, as the index handler reads them.
+            cmbWindowType.Items.AddRange(Enum.GetNames(typeof(ResampleData.FFT_WindowFunctions)));
             cmbWindowType.SelectedIndex = 4;
 
             // Create and initiase the function option class objects
@@ -122,7 +124,7 @@ namespace Spectrum
 
             // Final initialisations
             ScopeDisplay.CenterFreq = Double.Parse(usrCentreFreqControl.Text);
-            ScopeDisplay.FreqSpan = stopWatch.ElapsedMilliseconds / displayControlPanel.FreqSpan;
+            ScopeDisplay.FreqSpan = displayControlPanel.FreqSpan;
 
         }
         void frmMain_FormClosing(Object sender, FormClosingEventArgs e)
@@ -235,7 +237,7 @@ namespace Spectrum
 
                 case Keys.R:
                     {
-                        ScopeDisplay.MaxY++;
+                        ScopeDisplay.MaxY--;
                         break;
                     }
                 case Keys.Enter:
@@ -339,10 +341,6 @@ namespace Spectrum
        displayControlPanel.DisplayHeight = ScopeDisplay.DisplayHeight;
        displayControlPanel.DisplayWidth = ScopeDisplay.DisplayWidth;
 
-            // Runs UpdateDevice on the UI thread during a resize. It loops only while the device
-            // is running.
-            UpdateDevice();
-
         }
         private void splitDisplay_Panel2_Resize(object sender, EventArgs e)
         {
@@ -355,8 +353,8 @@ namespace Spectrum
         private void btnStart_Click(object sender, EventArgs e)
         {
             ResampleData.sweepIsPaused = false;
-            // Repeats setup until the device starts. Each failed attempt shows the message box
-            // again before the next try.
+            // Repeats setup until the device starts. Each failed attempt asks the user to retry
+            // or cancel.
             do
             {
                 if (SetupRspRxDevice() == true)
@@ -387,9 +385,9 @@ namespace Spectrum
                 }
                 else
                 {
-                    MessageBox.Show("Cannot destinguish between the RSPdx and the RSP-TCPX. Restart or cycle power to device.", "SDRplay",
-                    MessageBoxButtons.OK, MessageBoxIcon.Information,
-                    MessageBoxDefaultButton.Button1);
+                    if (MessageBox.Show("Cannot destinguish between the RSPdx and the RSP-TCPX. Restart or cycle power to device.", "SDRplay",
+                    MessageBoxButtons.RetryCancel, MessageBoxIcon.Information,
+                    MessageBoxDefaultButton.Button1) == DialogResult.Cancel) break;
                 }
 
             } while (!rspRx_runningState);
@@ -530,8 +528,8 @@ namespace Spectrum
                 try
                 {
                     StreamWriter sw = new StreamWriter(saveFileDialog1.FileName);
-                    SaveSettings(ref sw);
-                    sw.Close();
+                    try { SaveSettings(ref sw); }
+                    finally { sw.Close(); }
                 }
                 catch { MessageBox.Show("Cannot save settings", "SDRplay"); }
             }
@@ -550,8 +548,8 @@ namespace Spectrum
                 try
                 {
                     sr = new StreamReader(openFileDialog1.FileName);
-                    LoadSettings(ref sr);
-                    sr.Close();
+                    try { LoadSettings(ref sr); }
+                    finally { sr.Close(); }
                 }
                 catch { MessageBox.Show("Cannot load settings", "SDRplay"); }
             }
@@ -681,12 +679,12 @@ namespace Spectrum
                 {
                     pnlArduinoStatus.BackColor = Color.Green;
                     cmbCommsPorts.BackColor = Color.FromArgb(205, 205, 205);
-                    if (!BackGround.ardDDS.SetClockTrim((int)BackGround.ddsLOsettingTrim));
+                    if (!BackGround.ardDDS.SetClockTrim((int)BackGround.ddsLOsettingTrim)) pnlArduinoStatus.BackColor = Color.Red;
                     // The 50 ms pause separates the clock trim command from the PPM adjust command
                     // sent next.
                     Thread.Sleep(50);
                     if (!BackGround.ardDDS.SetClockPPMAdj((int)BackGround.ddsPPMTrim))
-                    {}
+                    { pnlArduinoStatus.BackColor = Color.Red; }
                 }
                 else
                 {
@@ -783,10 +781,10 @@ namespace Spectrum
                         nmSDR_PPM_Correction.Enabled = false;
                         nmDBmInputTrim.Enabled = false;
 
-                        // Disabling the controls also stops the display timer and clears the
-                        // running flag, which ends the UpdateDevice loop.
+                        // Disabling the controls also stops the display timer. The controls are
+                        // disabled once the device runs, so the running flag stays set.
                         tmrUpdateDisplayTimer.Enabled = false;
-                        rspRx_runningState = false;
+                        rspRx_runningState = true;
                     }
         }
         private void UpdateDevice()
@@ -841,7 +839,7 @@ namespace Spectrum
                                 // Walks from centre - span/2 to centre + span/2 in steps of span /
                                 // ffT_Length, which gives about one step per FFT bin. For example,
                                 // a 10 MHz span with 4096 bins steps by about 0.00244 MHz.
-                                for (float n = (float)(ddsOutputFreqMHz - (fspan / 2.0)); n < (int)(ddsOutputFreqMHz + (fspan / 2.0)); n += (float)fspan / ffT_Length)
+                                for (double n = ddsOutputFreqMHz - (fspan / 2.0); n < ddsOutputFreqMHz + (fspan / 2.0); n += fspan / ffT_Length)
                                 {
                                     float yValueD = fftBuffer[lineCount];
 
@@ -858,10 +856,10 @@ namespace Spectrum
                                     ScopeDisplay.sweepTrace[lineCount] = yValueI;
 
                                     lineCount++;
-                                    // lineCount wraps at the display width, so fftBuffer and
-                                    // sweepTrace are never indexed past one screen width per
-                                    // scroll.
-                                    if (lineCount >= ScopeDisplay.DisplayWidth) // 320
+                                    // lineCount wraps at the display width, or at the trace's
+                                    // length when that is shorter, so sweepTrace is never indexed
+                                    // past one screen width per scroll nor past its end.
+                                    if (lineCount >= ScopeDisplay.DisplayWidth || lineCount >= ScopeDisplay.sweepTrace.Length) // 320
                                     {
                                         ScopeDisplay.HScrollStoreData();
                                         lineCount = 0;
@@ -874,8 +872,8 @@ namespace Spectrum
                                 }                            
 
                     // Redraw the display until the sweep time has elapsed
-                    now_time_ms = stopWatch.ElapsedMilliseconds;
-                    stopWatch.Stop();
+                    now_time_ms = 0.0;
+                    stopWatch.Restart();
                     // Keeps redrawing the stored trace until sweep_time_ms_ (500 ms) has passed on
                     // the stopwatch. This spin holds the background thread for that time.
                     while (now_time_ms < sweep_time_ms_)
