@@ -341,6 +341,10 @@ namespace Spectrum
        displayControlPanel.DisplayHeight = ScopeDisplay.DisplayHeight;
        displayControlPanel.DisplayWidth = ScopeDisplay.DisplayWidth;
 
+            // Runs UpdateDevice on the UI thread during a resize. It loops only while the device
+            // is running.
+            UpdateDevice();
+
         }
         private void splitDisplay_Panel2_Resize(object sender, EventArgs e)
         {
