@@ -681,6 +681,11 @@ namespace SDRplayNameSpace
             {
                 devParams.fsFreq.fsHz = value;
                 ReasonForUpdate = sdrplay_api_ReasonForUpdateT.sdrplay_api_Update_Dev_Fs;
+                if ((this.RSPduo_Tuner_Resource_Selected == sdrplay_api_TunerSelectT.sdrplay_api_Tuner_B) &&
+                    (this.RSPduo_Operating_Mode == sdrplay_api_RspDuoModeT.sdrplay_api_RspDuoMode_Dual_Tuner))
+                    StreamBSetSampleRate = value;
+                else
+                    StreamASetSampleRate = value;
             }
         }
 
@@ -812,8 +817,8 @@ namespace SDRplayNameSpace
 
         /// <summary>
         /// Turning HDR on takes two updates. This call first sends the sample rate, IF and
-        /// bandwidth as a normal update, with the extension flag held false so they are not
-        /// swallowed by the extension path. It then sets hdrEnable and marks the extension, so the
+        /// bandwidth as a normal update, with the extension flag held false so it sends no
+        /// extension reasons. It then sets hdrEnable and marks the extension, so the
         /// next UpdateParameters sends HDR on its own.
         /// </summary>
         public Boolean RSPdx_HDREnable(Boolean Enable)
@@ -833,18 +838,18 @@ namespace SDRplayNameSpace
             }
             else
             {
-                // Turning HDR off sets hdrEnable to 0 and records the HDR reason before the normal
-                // update. The extension flag is held false during that update, so HDR itself is
-                // only sent by the following UpdateParameters call.
+                // Turning HDR off sets hdrEnable to 0 before the normal update and records the HDR
+                // reason after it, which clears the lists. The extension flag is held false during
+                // that update, so HDR itself is only sent by the following UpdateParameters call.
                 this.devParams.rspDxParams.hdrEnable = '\0';
-                this.ReasonForUpdateExtension = sdrplay_api_ReasonForUpdateExtension1T.sdrplay_api_Update_RspDx_HdrEnable;
                 this.RSP_SampleRate = 2000000.0;
                 this.RSP_IFMode = sdrplay_api_If_kHzT.sdrplay_api_IF_Zero;
                 this.RSP_IFBandwdith = sdrplay_api_Bw_MHzT.sdrplay_api_BW_1_536;
-                // Must be false here or UpdateParameters would send only the extension reasons and
-                // skip the sample rate, IF and bandwidth changes.
+                // Held false so this update sends the sample rate, IF and bandwidth changes
+                // without the extension reasons.
                 this.ExtensionUpdateRequired = false;
                 this.UpdateParameters(); // need to do an update here to accept the change in HDR.
+                this.ReasonForUpdateExtension = sdrplay_api_ReasonForUpdateExtension1T.sdrplay_api_Update_RspDx_HdrEnable;
                 this.ExtensionUpdateRequired = true;
                 return (true);
             }
@@ -1117,6 +1122,9 @@ namespace SDRplayNameSpace
             if ((sdrplay_api_Error = SDRPlay.sdrplay_api_GetDeviceParams(ChosenDevice.devices, out pdeviceParams)) != sdrplay_api_ErrT.sdrplay_api_Success)
             {
                 Trace.WriteLine("GetDevices = " + sdrplay_api_Error);
+                MessageBox.Show("Get Device Parameters failed - " + sdrplay_api_Error);
+                SDRPlay.sdrplay_api_Close();
+                return (false);
             }
             // Copies the API's pointer table; the pointers inside still refer to the API's own
             // parameter structures.
@@ -1188,8 +1196,9 @@ namespace SDRplayNameSpace
             {
                 Marshal.StructureToPtr(rxChannelA, deviceParams.rxChannelA, true);
             }
-            // Channel B is written back only when exactly tuner B is selected, not for Both.
-            if (this.RSPduo_Tuner_Resource_Selected == sdrplay_api_TunerSelectT.sdrplay_api_Tuner_B)
+            // Channel B is written back when tuner B or Both is selected.
+            if ((this.RSPduo_Tuner_Resource_Selected == sdrplay_api_TunerSelectT.sdrplay_api_Tuner_B)
+                || (this.RSPduo_Tuner_Resource_Selected == sdrplay_api_TunerSelectT.sdrplay_api_Tuner_Both))
             {
                 Marshal.StructureToPtr(rxChannelB, deviceParams.rxChannelB, true);
             }
@@ -1211,6 +1220,7 @@ namespace SDRplayNameSpace
                 else
                 {
                     MessageBox.Show("sdrplay_api_Init failed Hi - " + sdrplay_api_Error);
+                    this.running = false;
                     return (false);
                 }
             }
@@ -1250,7 +1260,8 @@ namespace SDRplayNameSpace
             {
                 Marshal.StructureToPtr(rxChannelA, deviceParams.rxChannelA, true);
             }
-            if (this.RSPduo_Tuner_Resource_Selected == sdrplay_api_TunerSelectT.sdrplay_api_Tuner_B)
+            if ((this.RSPduo_Tuner_Resource_Selected == sdrplay_api_TunerSelectT.sdrplay_api_Tuner_B)
+                || (this.RSPduo_Tuner_Resource_Selected == sdrplay_api_TunerSelectT.sdrplay_api_Tuner_Both))
             {
                 Marshal.StructureToPtr(rxChannelB, deviceParams.rxChannelB, true);
             }
@@ -1262,9 +1273,8 @@ namespace SDRplayNameSpace
             SuspendStreamAProcessing = 1;
             SuspendStreamBProcessing = 1;
 
-            // When an extension flag is pending, this call sends only the extension reasons with
-            // Update_None as the main reason. Main flags set at the same time are still used by
-            // the wait loops below, but they are not sent in this call.
+            // When an extension flag is pending, this call sends the extension reasons together
+            // with the main reasons set at the same time.
             if (!this.ExtensionUpdateRequired)
             {
                 if ((sdrplay_api_Error = sdrplay_api_Update(ChosenDevice.devices, RSPduoProgrammedTuner,
@@ -1284,7 +1294,7 @@ namespace SDRplayNameSpace
             else
             {
                 if ((sdrplay_api_Error = sdrplay_api_Update(ChosenDevice.devices, RSPduoProgrammedTuner,
-                sdrplay_api_ReasonForUpdateT.sdrplay_api_Update_None, ReasonForUpdateExtension)) != sdrplay_api_ErrT.sdrplay_api_Success)
+                ReasonForUpdate, ReasonForUpdateExtension)) != sdrplay_api_ErrT.sdrplay_api_Success)
                 {
                     Trace.WriteLine("API extension update failed: " + sdrplay_api_Error);
                 };
@@ -1335,6 +1345,8 @@ namespace SDRplayNameSpace
                     if (GR_TimeOut >= 1500)
                     {
                         Trace.WriteLine("GR Update Timeout");
+                        SuspendStreamAProcessing = 0;
+                        SuspendStreamBProcessing = 0;
                         return (false);
                     }
                 }
@@ -1370,6 +1382,8 @@ namespace SDRplayNameSpace
                 if (FREQ_TimeOut >= 1500)
                 {
                     Trace.WriteLine("Frequency Update Timeout");
+                    SuspendStreamAProcessing = 0;
+                    SuspendStreamBProcessing = 0;
                     return (false);
                 }
             }
@@ -1405,6 +1419,8 @@ namespace SDRplayNameSpace
                 if (SAMPLERATE_TimeOut >= 1500)
                 {
                     Trace.WriteLine("Sample Rate Update Timeout");
+                    SuspendStreamAProcessing = 0;
+                    SuspendStreamBProcessing = 0;
                     return (false);
                 }
             }
@@ -1421,6 +1437,8 @@ namespace SDRplayNameSpace
             this.StreamABufferCounter = 0;
             this.StreamAPacketCounter = 0;
             _StreamADataAvailable = false;
+            this.StreamBBufferCounter = 0;
+            this.StreamBPacketCounter = 0;
 
             SuspendStreamAProcessing = 0;
             SuspendStreamBProcessing = 0;
@@ -1467,6 +1485,7 @@ namespace SDRplayNameSpace
                 MessageBox.Show("duoSwapActiveTuner(): RSPduo Sample rate change failed");
                 return (false);
             }
+            this.RSPduoProgrammedTuner = newTuner;
             return (true);
         }
 
@@ -1563,10 +1582,18 @@ namespace SDRplayNameSpace
                 case sdrplay_api_EventT.sdrplay_api_DeviceRemoved:
                     MessageBox.Show("Device removed...");
                     break;
-                // Gain events are stored as stream A's Set values whatever the tuner argument
-                // says. The stream callbacks copy these into Current on grChanged, which releases
-                // the gain wait in UpdateParameters.
+                // Gain events are stored as stream B's Set values for tuner B in dual tuner mode,
+                // and as stream A's otherwise. The stream callbacks copy these into Current on
+                // grChanged, which releases the gain wait in UpdateParameters.
                 case sdrplay_api_EventT.sdrplay_api_GainChange:
+                    if ((ChosenDevice.rspDuoMode == sdrplay_api_RspDuoModeT.sdrplay_api_RspDuoMode_Dual_Tuner) &&
+                        (tuner == sdrplay_api_TunerSelectT.sdrplay_api_Tuner_B))
+                    {
+                        StreamBSetGrdB = (int)(*EventParams).gainParams.gRdB;
+                        StreamBSetLNAGrDb = (int)(*EventParams).gainParams.lnaGRdB;
+                        this.StreamBSystemGainReduction = (int)((*EventParams).gainParams.lnaGRdB + (*EventParams).gainParams.gRdB);
+                        break;
+                    }
                     StreamASetGrdB = (int)(*EventParams).gainParams.gRdB;
                     StreamASetLNAGrDb = (int)(*EventParams).gainParams.lnaGRdB;
                     // System gain reduction is the LNA part plus the IF part; for example 20 + 40
@@ -1822,9 +1849,9 @@ namespace SDRplayNameSpace
                             SignalPowerSum += StreamBPowerArray[AccumulateArray];
                         }
                         _StreamBOutputSignalVoltageRMS = (SignalRMSVoltageSum / 50.0);
-                        // The SNR uses 20·log10 of a power ratio, so a mean ratio of 10 reports 20
-                        // dB. Power below uses 10·log10, so a mean of 0.01 reports -20 dB.
-                        _StreamBSNR = 20.0 * Math.Log10(SignalNoisePowerSum / 50.0);
+                        // The SNR uses 10·log10 of a power ratio, so a mean ratio of 10 reports 10
+                        // dB. Power below also uses 10·log10, so a mean of 0.01 reports -20 dB.
+                        _StreamBSNR = 10.0 * Math.Log10(SignalNoisePowerSum / 50.0);
                         _StreamBOutputPower = 10.0 * Math.Log10(SignalPowerSum / 50.0);
                         StreamBBufferCounter = 0;
                         // Tells the UI a fresh set of B results exists. Only InitaliseDevice

@@ -111,6 +111,7 @@ typedef struct {
     int bwKHz, ifKHz, gRdB, lnaState;
     int grChanged, rfChanged, fsChanged;   /* marks for the next block (a gain mark sends GainChange first) */
     int overload;                          /* 0 none, 1 detected and not acknowledged, 2 acknowledged */
+    int grTuner;                           /* the tuner that GainChange names: the last gain update's */
 } Receiver;
 
 static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;   /* guards everything below */
@@ -273,10 +274,10 @@ static int makeBlock(short *xi, short *xq, unsigned int n, double rate, const Re
     return clipped;
 }
 
-static void sendEvent(int eventId, unsigned int gRdB, unsigned int lnaGr, int overloadType)
+static void sendEvent(int eventId, int eventTuner, unsigned int gRdB, unsigned int lnaGr, int overloadType)
 {
     EventParamsT p = { gRdB, lnaGr, FIXED_GAIN_DB - gRdB - lnaGr, overloadType, 0 };
-    callbacks.EventCbFn(eventId, tuner, &p, callbackContext);
+    callbacks.EventCbFn(eventId, eventTuner, &p, callbackContext);
 }
 
 /* Runs from Init to Uninit, ReleaseDevice or Close; calls the program without holding the lock. */
@@ -306,10 +307,12 @@ static void *streamLoop(void *arg)
         unsigned int n = (unsigned int)fmin(fmax(rate / BLOCKS_PER_S, 256), MAX_BLOCK);
         int lnaGr = lnaGainReduction(r.lnaState);
         if (r.grChanged)
-            sendEvent(GainChange, r.gRdB, lnaGr, 0);
+            sendEvent(GainChange, r.grTuner, r.gRdB, lnaGr, 0);
         int clipped = makeBlock(xi, xq, n, rate, &r, lnaGr, filter, phasor, &seed);
         StreamCbParamsT p = { sampleNum, r.grChanged, r.rfChanged, r.fsChanged, n };
         callbacks.StreamACbFn(xi, xq, &p, n, reset, callbackContext);
+        if (callbacks.StreamBCbFn)   /* dual tuner mode: tuner B's stream is the same one receiver's */
+            callbacks.StreamBCbFn(xi, xq, &p, n, reset, callbackContext);
         sampleNum += n;
         reset = 0;
 
@@ -324,7 +327,7 @@ static void *streamLoop(void *arg)
         }
         pthread_mutex_unlock(&lock);
         if (overload >= 0)
-            sendEvent(PowerOverloadChange, r.gRdB, lnaGr, overload);
+            sendEvent(PowerOverloadChange, tuner, r.gRdB, lnaGr, overload);
 
         /* real time: sleep until this block's end, catching up after a long stall */
         long long ns = due.tv_nsec + (long long)(n / rate * 1e9);
@@ -454,7 +457,7 @@ int sdrplay_api_ReleaseDevice(DeviceT *d)
 
 int sdrplay_api_GetDeviceParams(void *dev, DeviceParamsT **p)
 {
-    *p = &deviceParams;   /* the program reads through the pointer even after a failure */
+    *p = &deviceParams;
     return dev == &device && selected ? Success : Fail;
 }
 
@@ -474,7 +477,7 @@ int sdrplay_api_Init(void *dev, CallbackFnsT *fns, void *ctx)
         callbackContext = ctx;
         rx = (Receiver){ devParams.fsFreq.fsHz, ch->tunerParams.rfFreq.rfHz, devParams.ppm,
                          ch->tunerParams.bwType, ch->tunerParams.ifType, ch->tunerParams.gain.gRdB,
-                         ch->tunerParams.gain.LNAstate, 1, 1, 1, 0 };
+                         ch->tunerParams.gain.LNAstate, 1, 1, 1, 0, tuner };
         stopping = 0;
         streaming = pthread_create(&streamThread, NULL, streamLoop, NULL) == 0;
         err = streaming ? Success : Fail;
@@ -507,6 +510,7 @@ int sdrplay_api_Update(void *dev, int tunerSel, unsigned int reason, unsigned in
                 rx.gRdB = gRdB;
                 rx.lnaState = state;
                 rx.grChanged = 1;
+                rx.grTuner = tunerSel;
             }
         }
         if (reason & Update_Tuner_Frf) {
