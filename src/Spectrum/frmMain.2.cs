@@ -794,21 +794,7 @@ namespace Spectrum
             // values into the controls and the tracking generator.
             SettingsFileControl.loadSettings (ref currentUserSettings, ref sweepSettings, "");
 
-            displayControlPanel.traces[0].TraceColour = Color.FromArgb(currentUserSettings.Trace_M_Colour);
-            displayControlPanel.traces[1].TraceColour = Color.FromArgb(currentUserSettings.Trace_1_Colour);
-            displayControlPanel.traces[2].TraceColour = Color.FromArgb(currentUserSettings.Trace_2_Colour);
-            displayControlPanel.traces[3].TraceColour = Color.FromArgb(currentUserSettings.Trace_3_Colour);
-            displayControlPanel.traces[4].TraceColour = Color.FromArgb(currentUserSettings.Trace_4_Colour);
-            displayControlPanel.RefreshTracePanelColours();
-
-            displayControlPanel.markers[0].MarkerColour = Color.FromArgb(currentUserSettings.Marker_A_Colour);
-            displayControlPanel.markers[1].MarkerColour = Color.FromArgb(currentUserSettings.Marker_B_Colour);
-            displayControlPanel.markers[2].MarkerColour = Color.FromArgb(currentUserSettings.Marker_C_Colour);
-            displayControlPanel.markers[3].MarkerColour = Color.FromArgb(currentUserSettings.Marker_D_Colour);
-            displayControlPanel.markers[4].MarkerColour = Color.FromArgb(currentUserSettings.Marker_F_Colour);
-            displayControlPanel.PeakMarker.MarkerColour = Color.FromArgb(currentUserSettings.Peak_Marker_Colour);
-            displayControlPanel.Display.ScopeDisp.ScreenColour = Color.FromArgb(currentUserSettings.Screen_Colour);
-            displayControlPanel.Display.ScopeDisp.GraticuleColour = Color.FromArgb(currentUserSettings.Graticule_Colour);
+            applyAllSettings(currentUserSettings);
 
             trackingGen.DDStype = currentUserSettings.DDStype;
             trackingGen.DDSresetPin = currentUserSettings.DDSresetPin;

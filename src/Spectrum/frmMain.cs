@@ -658,23 +658,9 @@ namespace Spectrum
             }
 
             // Colours are stored as 32-bit ARGB integers and rebuilt with Color.FromArgb.
-            displayControlPanel.traces[0].TraceColour = System.Drawing.Color.FromArgb(currentUserSettings.Trace_M_Colour);
-            displayControlPanel.traces[1].TraceColour = System.Drawing.Color.FromArgb(currentUserSettings.Trace_1_Colour);
-            displayControlPanel.traces[2].TraceColour = System.Drawing.Color.FromArgb(currentUserSettings.Trace_2_Colour);
-            displayControlPanel.traces[3].TraceColour = System.Drawing.Color.FromArgb(currentUserSettings.Trace_3_Colour);
-            displayControlPanel.traces[4].TraceColour = System.Drawing.Color.FromArgb(currentUserSettings.Trace_4_Colour);
-            displayControlPanel.RefreshTracePanelColours();
-            displayControlPanel.markers[0].MarkerColour = System.Drawing.Color.FromArgb(currentUserSettings.Marker_A_Colour);
-            displayControlPanel.markers[1].MarkerColour = System.Drawing.Color.FromArgb(currentUserSettings.Marker_B_Colour);
-            displayControlPanel.markers[2].MarkerColour = System.Drawing.Color.FromArgb(currentUserSettings.Marker_C_Colour);
-            displayControlPanel.markers[3].MarkerColour = System.Drawing.Color.FromArgb(currentUserSettings.Marker_D_Colour);
-            // Marker slot 4 takes the value stored as Marker_F_Colour.
-            displayControlPanel.markers[4].MarkerColour = System.Drawing.Color.FromArgb(currentUserSettings.Marker_F_Colour);
-            displayControlPanel.PeakMarker.MarkerColour = System.Drawing.Color.FromArgb(currentUserSettings.Peak_Marker_Colour);
+            applyAllSettings(currentUserSettings);
             // The temporary marker shares the peak marker's colour.
             displayControlPanel.tmpMarker.MarkerColour = System.Drawing.Color.FromArgb(currentUserSettings.Peak_Marker_Colour);
-            displayControlPanel.Display.ScopeDisp.ScreenColour = System.Drawing.Color.FromArgb(currentUserSettings.Screen_Colour);
-            displayControlPanel.Display.ScopeDisp.GraticuleColour = System.Drawing.Color.FromArgb(currentUserSettings.Graticule_Colour);
 
             trackingGen.DDStype = currentUserSettings.DDStype;
             trackingGen.DDSresetPin = currentUserSettings.DDSresetPin;
