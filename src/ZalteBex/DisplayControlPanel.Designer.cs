@@ -7,7 +7,7 @@ namespace ZalteBex
 {
     public partial class DisplayControlPanel : UserControl
     {
-        // The drawing object of the display, as DisplayControlPanel.2.cs uses it
+        // The drawing object of the display, as DisplayControlPanel.Markers.cs uses it
         public Scope ScopeDisp
         {
             get { return Display.ScopeDisp; }

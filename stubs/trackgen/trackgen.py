@@ -1,7 +1,7 @@
 #!/usr/bin/env python3
 """Stand-in for the tracking generator board (an Arduino driving a DDS chip), so that the analyser's
 serial link is run and tested without one. It is NOT the board's firmware: it is written from the
-commands the program sends (src/Spectrum/frmMain.TrackGen.cs and OptionsApply in frmMain.2.cs).
+commands the program sends (src/Spectrum/frmMain.TrackGen.cs and OptionsApply in frmMain.Operation.cs).
 
 It opens a pseudo-terminal and links PORT (default /dev/ttyUSB0; Mono's SerialPort.GetPortNames
 lists /dev/ttyS*, /dev/ttyUSB* and /dev/ttyACM*) to it, so the program lists PORT among its comms
