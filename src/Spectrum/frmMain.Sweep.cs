@@ -438,20 +438,17 @@ namespace Spectrum
 							// For example, a 5 MHz span at 8 MHz sampling gives 5/3 = 1.67, which
 							// rounds up to 2 blocks. Sampling rates other than 6, 8 or 10 leave
 							// numBlocks and blkBandwidth at their previous values.
-							double BS = Math.Ceiling(currentSettings.spanFreqMHz / blkBandwidth);
-							currentSettings.numBlocks = (int)(BS);
+							currentSettings.numBlocks = (int)Math.Ceiling(currentSettings.spanFreqMHz / blkBandwidth);
 						}
 						if (currentSettings.SamplingRateMHz == 8)
 						{
 							blkBandwidth = 3.0;
-							double BS = Math.Ceiling(currentSettings.spanFreqMHz / blkBandwidth);
-							currentSettings.numBlocks = (int)(BS);
+							currentSettings.numBlocks = (int)Math.Ceiling(currentSettings.spanFreqMHz / blkBandwidth);
 						}
 						if (currentSettings.SamplingRateMHz == 10)
 						{
 							blkBandwidth = (3.5);
-							double BS = Math.Ceiling(currentSettings.spanFreqMHz / blkBandwidth);
-							currentSettings.numBlocks = (int)(BS);
+							currentSettings.numBlocks = (int)Math.Ceiling(currentSettings.spanFreqMHz / blkBandwidth);
 						}
 					}
 
