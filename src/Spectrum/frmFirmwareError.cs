@@ -17,19 +17,19 @@ namespace Spectrum
 			string rspType;
 			switch (hwVersion)
 			{
-				case 1:
+				case (int)RSPClass.mir_sdr_DeviceType_t.RSP1:
 					rspType = "RSP1";
 					break;
-				case 2:
+				case (int)RSPClass.mir_sdr_DeviceType_t.RSP2:
 					rspType = "RSP2";
 					break;
-				case 3:
+				case (int)RSPClass.mir_sdr_DeviceType_t.RSPduo:
 					rspType = "RSPduo";
 					break;
-				case 4:
+				case (int)RSPClass.mir_sdr_DeviceType_t.RSPdx:
 					rspType = "RSPdx";
 					break;
-				case 255:
+				case (int)RSPClass.mir_sdr_DeviceType_t.RSP1A:
 					rspType = "RSP1A";
 					break;
 				default:
