@@ -527,7 +527,7 @@ namespace Spectrum
                 if (sweepSettings.stopFreqMHz < 1)
                 {
                     lblSweepEndCaption.Text = "End - kHz";
-                    lblEndFreq.Text = ((sweepSettings.stopFreqMHz * 1000)).ToString("0.000");
+                    lblEndFreq.Text = (sweepSettings.stopFreqMHz * 1000).ToString("0.000");
                 }
 
                 else
