@@ -892,11 +892,11 @@ namespace Spectrum
 
             // Veriable used for rollback to previous pin settings (not part of the gui)
             // So that they can reversed on restoring the previous values.
-            tmpP1 = trackingGen.DDSclockPin;
-            tmpP2 = trackingGen.DDSdataPin;
-            tmpP3 = trackingGen.DDSresetPin;
-            tmpP4 = trackingGen.DDSupdatePin;
-            tmpP5 = trackingGen.DDSsyncOutPin;
+            rollbackClockPin = trackingGen.DDSclockPin;
+            rollbackDataPin = trackingGen.DDSdataPin;
+            rollbackResetPin = trackingGen.DDSresetPin;
+            rollbackUpdatePin = trackingGen.DDSupdatePin;
+            rollbackSyncOutPin = trackingGen.DDSsyncOutPin;
 
             cancelPressed = false;
 

@@ -87,11 +87,11 @@ namespace Spectrum
         private SweepSettings[] spanSettingsArray;
         public bool TrackGenConnected;
         public frmOptionsDialogue optionsDialogue;
-        private int tmpP1;
-        private int tmpP2;
-        private int tmpP3;
-        private int tmpP4;
-        private int tmpP5;
+        private int rollbackClockPin;
+        private int rollbackDataPin;
+        private int rollbackResetPin;
+        private int rollbackUpdatePin;
+        private int rollbackSyncOutPin;
         private GlobalUserSettings workSettings;
         private GlobalUserSettings rollbackSettings;
         public bool cancelPressed;
