@@ -422,9 +422,9 @@ namespace Spectrum
             rsp.sdr_set_PPMcorrection(ppm);
             
             // Kick off the sdr device //
-            switch ((int)rsp.sdr_Start())
+            switch (rsp.sdr_Start())
             {
-                case (int)RSPClass.SDRplayErrorMessages.sdr_OK:
+                case RSPClass.SDRplayErrorMessages.sdr_OK:
                     // Generate the filter lookup table which will change (correct_filter=true) depending on the bandwidth type
                     rsp.bwType = sweepSettings.Filter_BandwidthMHz; // create a local copy so that Zero_IF offeset is taken account of...
                     
