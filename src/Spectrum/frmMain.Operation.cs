@@ -345,7 +345,6 @@ namespace Spectrum
         {
             string installLocation;
             string version;
-            string apiDllname = "";
             string apiPath = "";
 
             installLocation = ReadRegistryKey("InstallDir");
@@ -356,9 +355,7 @@ namespace Spectrum
                 version = ReadRegistryKey("Version");
                 double.TryParse(version, out double value);
 
-                apiDllname = installLocation + "\\x86\\sdrplay_api.dll";
-
-                apiPath = apiDllname;
+                apiPath = installLocation + "\\x86\\sdrplay_api.dll";
             }
 
             return apiPath;
