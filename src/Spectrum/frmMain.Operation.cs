@@ -345,7 +345,6 @@ namespace Spectrum
         {
             string installLocation;
             string version;
-            string apiDllname = "";
             string apiPath = "";
 
             installLocation = ReadRegistryKey("InstallDir");
@@ -356,9 +355,7 @@ namespace Spectrum
                 version = ReadRegistryKey("Version");
                 double.TryParse(version, out double value);
 
-                apiDllname = installLocation + "\\x86\\sdrplay_api.dll";
-
-                apiPath = apiDllname;
+                apiPath = installLocation + "\\x86\\sdrplay_api.dll";
             }
 
             return apiPath;
@@ -422,9 +419,9 @@ namespace Spectrum
             rsp.sdr_set_PPMcorrection(ppm);
             
             // Kick off the sdr device //
-            switch ((int)rsp.sdr_Start())
+            switch (rsp.sdr_Start())
             {
-                case (int)RSPClass.SDRplayErrorMessages.sdr_OK:
+                case RSPClass.SDRplayErrorMessages.sdr_OK:
                     // Generate the filter lookup table which will change (correct_filter=true) depending on the bandwidth type
                     rsp.bwType = sweepSettings.Filter_BandwidthMHz; // create a local copy so that Zero_IF offeset is taken account of...
                     
@@ -892,11 +889,11 @@ namespace Spectrum
 
             // Veriable used for rollback to previous pin settings (not part of the gui)
             // So that they can reversed on restoring the previous values.
-            tmpP1 = trackingGen.DDSclockPin;
-            tmpP2 = trackingGen.DDSdataPin;
-            tmpP3 = trackingGen.DDSresetPin;
-            tmpP4 = trackingGen.DDSupdatePin;
-            tmpP5 = trackingGen.DDSsyncOutPin;
+            rollbackClockPin = trackingGen.DDSclockPin;
+            rollbackDataPin = trackingGen.DDSdataPin;
+            rollbackResetPin = trackingGen.DDSresetPin;
+            rollbackUpdatePin = trackingGen.DDSupdatePin;
+            rollbackSyncOutPin = trackingGen.DDSsyncOutPin;
 
             cancelPressed = false;
 
