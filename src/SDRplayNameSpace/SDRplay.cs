@@ -606,9 +606,9 @@ namespace SDRplayNameSpace
             get
             {
                 if (this.RSPduoProgrammedTuner == sdrplay_api_TunerSelectT.sdrplay_api_Tuner_B)
-                    return ((int)rxChannelB.tunerParams.gain.gRdB);
+                    return (rxChannelB.tunerParams.gain.gRdB);
                 else
-                    return ((int)rxChannelA.tunerParams.gain.gRdB);
+                    return (rxChannelA.tunerParams.gain.gRdB);
             }
             private set
             {
@@ -1052,7 +1052,7 @@ namespace SDRplayNameSpace
                     {
                         /* master is in single tuner mode, so RX output data comes from the selected tuner */
                         ChosenDevice.rspDuoMode = sdrplay_api_RspDuoModeT.sdrplay_api_RspDuoMode_Master;
-                        ChosenDevice.tuner = (sdrplay_api_TunerSelectT)RSPduo_Tuner_Resource_Selected;
+                        ChosenDevice.tuner = RSPduo_Tuner_Resource_Selected;
                         ChosenDevice.rspDuoSampleFreq = 6e6; /* Fixed in master/slave mode */
                         ChosenDevice.heartBeatDisabled = (char)1; // added 2020-06-28 needed for RT-IQ and Spectrum.
                     }
@@ -1060,7 +1060,7 @@ namespace SDRplayNameSpace
                     {
                         /* master is in dual tuner mode, so RX output data comes from both tuners as separate streams */
                         ChosenDevice.rspDuoMode = sdrplay_api_RspDuoModeT.sdrplay_api_RspDuoMode_Dual_Tuner;
-                        ChosenDevice.tuner = (sdrplay_api_TunerSelectT)RSPduo_Tuner_Resource_Selected;
+                        ChosenDevice.tuner = RSPduo_Tuner_Resource_Selected;
                         ChosenDevice.rspDuoSampleFreq = 6e6; /* Fixed in master/slave mode */
                         ChosenDevice.heartBeatDisabled = (char)1; // added 2020-06-28 needed for RT-IQ and Spectrum
                     }
@@ -1073,7 +1073,7 @@ namespace SDRplayNameSpace
                          so that demodulators needing a lower sample rate can be supported.
                         */
                         ChosenDevice.rspDuoMode = sdrplay_api_RspDuoModeT.sdrplay_api_RspDuoMode_Single_Tuner;
-                        ChosenDevice.tuner = (sdrplay_api_TunerSelectT)RSPduo_Tuner_Resource_Selected;
+                        ChosenDevice.tuner = RSPduo_Tuner_Resource_Selected;
                         ChosenDevice.rspDuoSampleFreq = this.RSP_SampleRate; /* Variable in single tuner mode of operation */
                         ChosenDevice.heartBeatDisabled = (char)1; // added 2020-06-28 needed for RT-IQ and Spectrum
                     }
@@ -1082,7 +1082,7 @@ namespace SDRplayNameSpace
                 {
                     /* secondary slave */
                     ChosenDevice.rspDuoMode = sdrplay_api_RspDuoModeT.sdrplay_api_RspDuoMode_Slave;
-                    this.RSPduo_Tuner_Resource_Selected = (sdrplay_api_TunerSelectT)ChosenDevice.tuner;
+                    this.RSPduo_Tuner_Resource_Selected = ChosenDevice.tuner;
                     this.RSP_SampleRate = ChosenDevice.rspDuoSampleFreq;
                     ChosenDevice.heartBeatDisabled = (char)1; // added 2020-06-28 needed for RT-IQ and Spectrum
                 }
