@@ -61,12 +61,12 @@ namespace SDRplayNameSpace
         /// <summary>
         /// Fifty slots per measure, matching the 50-block average in the stream callback.
         /// </summary>
-        private double[] StreamAPowerArray = new double[50];
-        private double[] StreamASNRArray = new double[50];
-        private double[] StreamARMSVoltageArray = new double[50];
-        private double[] StreamBPowerArray = new double[50];
-        private double[] StreamBSNRArray = new double[50];
-        private double[] StreamBRMSVoltageArray = new double[50];
+        private double[] StreamAPowerArray = new double[(UInt32)SDRplayConstants.SDRPLAY_STATS_AVERAGE];
+        private double[] StreamASNRArray = new double[(UInt32)SDRplayConstants.SDRPLAY_STATS_AVERAGE];
+        private double[] StreamARMSVoltageArray = new double[(UInt32)SDRplayConstants.SDRPLAY_STATS_AVERAGE];
+        private double[] StreamBPowerArray = new double[(UInt32)SDRplayConstants.SDRPLAY_STATS_AVERAGE];
+        private double[] StreamBSNRArray = new double[(UInt32)SDRplayConstants.SDRPLAY_STATS_AVERAGE];
+        private double[] StreamBRMSVoltageArray = new double[(UInt32)SDRplayConstants.SDRPLAY_STATS_AVERAGE];
 
         /// <summary>
         /// Global Device Variables
@@ -1840,19 +1840,19 @@ namespace SDRplayNameSpace
 
                     // After 50 blocks the slots are averaged and the results are published; the
                     // counter then restarts, so results refresh once every 50 blocks.
-                    if (StreamBBufferCounter >= 50)
+                    if (StreamBBufferCounter >= (Int32)SDRplayConstants.SDRPLAY_STATS_AVERAGE)
                     {
-                        for (int AccumulateArray = 0; AccumulateArray < 50; AccumulateArray++)
+                        for (int AccumulateArray = 0; AccumulateArray < (Int32)SDRplayConstants.SDRPLAY_STATS_AVERAGE; AccumulateArray++)
                         {
                             SignalNoisePowerSum += StreamBSNRArray[AccumulateArray];
                             SignalRMSVoltageSum += StreamBRMSVoltageArray[AccumulateArray];
                             SignalPowerSum += StreamBPowerArray[AccumulateArray];
                         }
-                        _StreamBOutputSignalVoltageRMS = (SignalRMSVoltageSum / 50.0);
+                        _StreamBOutputSignalVoltageRMS = (SignalRMSVoltageSum / (double)SDRplayConstants.SDRPLAY_STATS_AVERAGE);
                         // The SNR uses 10·log10 of a power ratio, so a mean ratio of 10 reports 10
                         // dB. Power below also uses 10·log10, so a mean of 0.01 reports -20 dB.
-                        _StreamBSNR = 10.0 * Math.Log10(SignalNoisePowerSum / 50.0);
-                        _StreamBOutputPower = 10.0 * Math.Log10(SignalPowerSum / 50.0);
+                        _StreamBSNR = 10.0 * Math.Log10(SignalNoisePowerSum / (double)SDRplayConstants.SDRPLAY_STATS_AVERAGE);
+                        _StreamBOutputPower = 10.0 * Math.Log10(SignalPowerSum / (double)SDRplayConstants.SDRPLAY_STATS_AVERAGE);
                         StreamBBufferCounter = 0;
                         // Tells the UI a fresh set of B results exists. Only InitaliseDevice
                         // clears it; UpdateParameters clears only the A flag.
