@@ -61,12 +61,12 @@ namespace SDRplayNameSpace
         /// <summary>
         /// Fifty slots per measure, matching the 50-block average in the stream callback.
         /// </summary>
-        private double[] StreamAPowerArray = new double[50];
-        private double[] StreamASNRArray = new double[50];
-        private double[] StreamARMSVoltageArray = new double[50];
-        private double[] StreamBPowerArray = new double[50];
-        private double[] StreamBSNRArray = new double[50];
-        private double[] StreamBRMSVoltageArray = new double[50];
+        private double[] StreamAPowerArray = new double[(UInt32)SDRplayConstants.SDRPLAY_STATS_AVERAGE];
+        private double[] StreamASNRArray = new double[(UInt32)SDRplayConstants.SDRPLAY_STATS_AVERAGE];
+        private double[] StreamARMSVoltageArray = new double[(UInt32)SDRplayConstants.SDRPLAY_STATS_AVERAGE];
+        private double[] StreamBPowerArray = new double[(UInt32)SDRplayConstants.SDRPLAY_STATS_AVERAGE];
+        private double[] StreamBSNRArray = new double[(UInt32)SDRplayConstants.SDRPLAY_STATS_AVERAGE];
+        private double[] StreamBRMSVoltageArray = new double[(UInt32)SDRplayConstants.SDRPLAY_STATS_AVERAGE];
 
         /// <summary>
         /// Global Device Variables
@@ -606,9 +606,9 @@ namespace SDRplayNameSpace
             get
             {
                 if (this.RSPduoProgrammedTuner == sdrplay_api_TunerSelectT.sdrplay_api_Tuner_B)
-                    return ((int)rxChannelB.tunerParams.gain.gRdB);
+                    return (rxChannelB.tunerParams.gain.gRdB);
                 else
-                    return ((int)rxChannelA.tunerParams.gain.gRdB);
+                    return (rxChannelA.tunerParams.gain.gRdB);
             }
             private set
             {
@@ -1052,7 +1052,7 @@ namespace SDRplayNameSpace
                     {
                         /* master is in single tuner mode, so RX output data comes from the selected tuner */
                         ChosenDevice.rspDuoMode = sdrplay_api_RspDuoModeT.sdrplay_api_RspDuoMode_Master;
-                        ChosenDevice.tuner = (sdrplay_api_TunerSelectT)RSPduo_Tuner_Resource_Selected;
+                        ChosenDevice.tuner = RSPduo_Tuner_Resource_Selected;
                         ChosenDevice.rspDuoSampleFreq = 6e6; /* Fixed in master/slave mode */
                         ChosenDevice.heartBeatDisabled = (char)1; // added 2020-06-28 needed for RT-IQ and Spectrum.
                     }
@@ -1060,7 +1060,7 @@ namespace SDRplayNameSpace
                     {
                         /* master is in dual tuner mode, so RX output data comes from both tuners as separate streams */
                         ChosenDevice.rspDuoMode = sdrplay_api_RspDuoModeT.sdrplay_api_RspDuoMode_Dual_Tuner;
-                        ChosenDevice.tuner = (sdrplay_api_TunerSelectT)RSPduo_Tuner_Resource_Selected;
+                        ChosenDevice.tuner = RSPduo_Tuner_Resource_Selected;
                         ChosenDevice.rspDuoSampleFreq = 6e6; /* Fixed in master/slave mode */
                         ChosenDevice.heartBeatDisabled = (char)1; // added 2020-06-28 needed for RT-IQ and Spectrum
                     }
@@ -1073,7 +1073,7 @@ namespace SDRplayNameSpace
                          so that demodulators needing a lower sample rate can be supported.
                         */
                         ChosenDevice.rspDuoMode = sdrplay_api_RspDuoModeT.sdrplay_api_RspDuoMode_Single_Tuner;
-                        ChosenDevice.tuner = (sdrplay_api_TunerSelectT)RSPduo_Tuner_Resource_Selected;
+                        ChosenDevice.tuner = RSPduo_Tuner_Resource_Selected;
                         ChosenDevice.rspDuoSampleFreq = this.RSP_SampleRate; /* Variable in single tuner mode of operation */
                         ChosenDevice.heartBeatDisabled = (char)1; // added 2020-06-28 needed for RT-IQ and Spectrum
                     }
@@ -1082,7 +1082,7 @@ namespace SDRplayNameSpace
                 {
                     /* secondary slave */
                     ChosenDevice.rspDuoMode = sdrplay_api_RspDuoModeT.sdrplay_api_RspDuoMode_Slave;
-                    this.RSPduo_Tuner_Resource_Selected = (sdrplay_api_TunerSelectT)ChosenDevice.tuner;
+                    this.RSPduo_Tuner_Resource_Selected = ChosenDevice.tuner;
                     this.RSP_SampleRate = ChosenDevice.rspDuoSampleFreq;
                     ChosenDevice.heartBeatDisabled = (char)1; // added 2020-06-28 needed for RT-IQ and Spectrum
                 }
@@ -1840,19 +1840,19 @@ namespace SDRplayNameSpace
 
                     // After 50 blocks the slots are averaged and the results are published; the
                     // counter then restarts, so results refresh once every 50 blocks.
-                    if (StreamBBufferCounter >= 50)
+                    if (StreamBBufferCounter >= (Int32)SDRplayConstants.SDRPLAY_STATS_AVERAGE)
                     {
-                        for (int AccumulateArray = 0; AccumulateArray < 50; AccumulateArray++)
+                        for (int AccumulateArray = 0; AccumulateArray < (Int32)SDRplayConstants.SDRPLAY_STATS_AVERAGE; AccumulateArray++)
                         {
                             SignalNoisePowerSum += StreamBSNRArray[AccumulateArray];
                             SignalRMSVoltageSum += StreamBRMSVoltageArray[AccumulateArray];
                             SignalPowerSum += StreamBPowerArray[AccumulateArray];
                         }
-                        _StreamBOutputSignalVoltageRMS = (SignalRMSVoltageSum / 50.0);
+                        _StreamBOutputSignalVoltageRMS = (SignalRMSVoltageSum / (double)SDRplayConstants.SDRPLAY_STATS_AVERAGE);
                         // The SNR uses 10·log10 of a power ratio, so a mean ratio of 10 reports 10
                         // dB. Power below also uses 10·log10, so a mean of 0.01 reports -20 dB.
-                        _StreamBSNR = 10.0 * Math.Log10(SignalNoisePowerSum / 50.0);
-                        _StreamBOutputPower = 10.0 * Math.Log10(SignalPowerSum / 50.0);
+                        _StreamBSNR = 10.0 * Math.Log10(SignalNoisePowerSum / (double)SDRplayConstants.SDRPLAY_STATS_AVERAGE);
+                        _StreamBOutputPower = 10.0 * Math.Log10(SignalPowerSum / (double)SDRplayConstants.SDRPLAY_STATS_AVERAGE);
                         StreamBBufferCounter = 0;
                         // Tells the UI a fresh set of B results exists. Only InitaliseDevice
                         // clears it; UpdateParameters clears only the A flag.
