@@ -648,7 +648,7 @@ namespace Spectrum
 
         private void nmPeakThreshold_ValueChanged(object sender, EventArgs e)
         {
-            peaksThreshold = (double)(double)nmPeakThreshold.Value;
+            peaksThreshold = (double)nmPeakThreshold.Value;
         }
 
         private void nmPeakWindow_ValueChanged(object sender, EventArgs e)

@@ -381,7 +381,7 @@ namespace Spectrum
                     // display buffer. Otherwise it follows the cursor's virtual Y.
                     if (markers[currentMarker].MagnitudeTrack)
                     {
-                        markers[currentMarker].Level = (Double)traces[aTrace].DisplayBuff[currentCursorArgs.CurX];
+                        markers[currentMarker].Level = traces[aTrace].DisplayBuff[currentCursorArgs.CurX];
                     }
                     else
                     {
@@ -407,7 +407,7 @@ namespace Spectrum
                 {
                     if (markers[currentMarker].MagnitudeTrack)
                     {
-                        markers[currentMarker].Level = (Double)traces[aTrace].DisplayBuff[currentCursorArgs.CurX];
+                        markers[currentMarker].Level = traces[aTrace].DisplayBuff[currentCursorArgs.CurX];
                     }
                     else
                     {
@@ -636,11 +636,11 @@ namespace Spectrum
                 outFile.WriteLine("");
 
                 headerRow1 += "Start MHz" + delimString;
-                headerRow2 += ((double)localSweepSettings.startFreqMHz).ToString("0.000000") + delimString;
+                headerRow2 += localSweepSettings.startFreqMHz.ToString("0.000000") + delimString;
                 headerRow1 += "Stop MHz" + delimString;
-                headerRow2 += ((double)localSweepSettings.stopFreqMHz).ToString("0.000000") + delimString;
+                headerRow2 += localSweepSettings.stopFreqMHz.ToString("0.000000") + delimString;
                 headerRow1 += "Span MHz" + delimString;
-                headerRow2 += ((double)localSweepSettings.spanFreqMHz).ToString("0.000000") + delimString;
+                headerRow2 += localSweepSettings.spanFreqMHz.ToString("0.000000") + delimString;
                 headerRow1 += "Ref level dBm" + delimString;
                 headerRow2 += refLevel_dBm.ToString() + delimString;
                 headerRow1 += "IF mode" + delimString;
@@ -659,7 +659,7 @@ namespace Spectrum
                 headerRow2 += localSweepSettings.sweepNFFT.ToString() + delimString;
                 // Frequency width of one exported point. For example, MinX 100, MaxX 102 and len
                 // 200 give 0.01 MHz per step, and row i sits at 100 + i * 0.01.
-                double mhzPerDataStep = ((double)MaxX - (double)MinX) / ((double)len);
+                double mhzPerDataStep = (MaxX - MinX) / ((double)len);
                 // Side effect: the user settings take the current spectrum resolution on every
                 // export.
                 mainFrm.currentUserSettings.CSV_ResolutionBandwidth = mainFrm.sweepControl.spectrumResolution;
@@ -678,7 +678,7 @@ namespace Spectrum
                     headerRow1 += "Num bins" + delimString;
                     headerRow2 += len.ToString("0") + delimString;
                     headerRow1 += "Resolution BW Hz" + delimString;
-                    headerRow2 += ((double)mainFrm.sweepControl.spectrumResolution).ToString("0.000000") + delimString;
+                    headerRow2 += mainFrm.sweepControl.spectrumResolution.ToString("0.000000") + delimString;
                 }
 
                 headerRow1 += "Mkr A Freq MHz" + delimString + "Mkr A Level dBm" + delimString;
@@ -727,7 +727,7 @@ namespace Spectrum
                 // above.
                 for (int i = 0; i < (len + 1); i++)
                 {
-                    tmpFreq = (double)MinX + ((double)i * mhzPerDataStep);
+                    tmpFreq = MinX + ((double)i * mhzPerDataStep);
                     tmpRow = "";
                     if (mainFrm.currentUserSettings.CSV_IncludeIndex == true)
                     {
