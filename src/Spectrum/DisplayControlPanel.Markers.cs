@@ -337,7 +337,7 @@ namespace Spectrum
         private void updateMarkerControlPanel()
         {
 
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < (int)TraceInfo.NumTraces; i++)
             {
                 if (!traces[i].Enabled)
                 {

@@ -9,7 +9,7 @@ namespace Spectrum
         private void initAllButtons()
         {
             // Trace Panel
-            traceControls = new TraceControlsClass[5];
+            traceControls = new TraceControlsClass[(int)TraceInfo.NumTraces];
             // Index 0 is the M trace and 1 to 4 are traces 1 to 4. Every Tag and both arrays use
             // this order.
             traceControls[0] = new TraceControlsClass();
@@ -78,7 +78,7 @@ namespace Spectrum
             traceControls[0].chkHide.Checked = true;
             traceControls[0].lblSelectedTrace.ForeColor = Color.White;
             // Traces 1 to 4 start hidden, with their mode controls invisible.
-            for (int i = 1; i < 5; i++)
+            for (int i = 1; i < (int)TraceInfo.NumTraces; i++)
             {
                 traceControls[i].chkHide.Text = "Show";
                 setTraceControls(i, false);
