@@ -626,8 +626,7 @@ namespace Spectrum
             DateTime timeStamp = DateTime.Now;
             // The header carries the local short date and time plus the same moment converted to
             // UTC.
-            DateTime utcStamp = DateTime.Now;
-            utcStamp = timeStamp.ToUniversalTime();
+            DateTime utcStamp = timeStamp.ToUniversalTime();
             string dumpTimeStamp = timeStamp.ToShortDateString() + delimString + timeStamp.ToShortTimeString() + delimString + utcStamp.ToString("HH:mm UTC");
             string fileHeader = "RSP Spectrum Analyser" + delimString + dumpTimeStamp;
             try
