@@ -871,14 +871,14 @@ namespace Spectrum
                     }
 
                     
-                    double tempAvg = 0;
+                    double refMeanLevel = 0;
                     for (int i = 0; i < Display.pbDisplay.Width; i++)
                     {
-                        tempAvg += traces[currentReferenceTrace].DisplayBuff[i];
+                        refMeanLevel += traces[currentReferenceTrace].DisplayBuff[i];
                     }
                     // The mean is the sum of the displayed levels divided by the pixel width. For
                     // example, 1000 columns summing to -80000 give a mean of -80.
-                    tempAvg = tempAvg / Display.pbDisplay.Width;
+                    refMeanLevel = refMeanLevel / Display.pbDisplay.Width;
 
 
                         
@@ -915,7 +915,7 @@ namespace Spectrum
                         
                         for (int i = 0; i < Display.pbDisplay.Width; i++)
                         {
-                            double tVal = 0;
+                            double diffLevel = 0;
        
                             double threshold = 3;
 
@@ -929,16 +929,16 @@ namespace Spectrum
                                 // point by point.
                                 if (traces[traceNum].DisplayBuff[i] > (traces[currentReferenceTrace].DisplayBuff[i] + threshold))
                                 {
-                                    tVal = traces[traceNum].DisplayBuff[i] - tempAvg;
+                                    diffLevel = traces[traceNum].DisplayBuff[i] - refMeanLevel;
                                 }
                                 else
                                 {
-                                    tVal = traces[traceNum].DisplayBuff[i] - traces[currentReferenceTrace].DisplayBuff[i];
+                                    diffLevel = traces[traceNum].DisplayBuff[i] - traces[currentReferenceTrace].DisplayBuff[i];
                                 }
                             }
                             else
                             {
-                                tVal = traces[traceNum].DisplayBuff[i] - traces[currentReferenceTrace].DisplayBuff[i];
+                                diffLevel = traces[traceNum].DisplayBuff[i] - traces[currentReferenceTrace].DisplayBuff[i];
                             }
 
                             // Adding the mean back lifts the difference curve up to the reference
@@ -946,10 +946,10 @@ namespace Spectrum
                             // at 0 dB.
                             if (traces[traceNum].AddDifferentialOffset)
                             {
-                                tVal += tempAvg;
+                                diffLevel += refMeanLevel;
                             }
 
-                            traces[traceNum].DisplayBuff[i] = tVal; 
+                            traces[traceNum].DisplayBuff[i] = diffLevel; 
                         }            
 
                     }
