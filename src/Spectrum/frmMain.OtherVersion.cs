@@ -42,7 +42,7 @@ namespace Spectrum
         private double mouseStartFreq;
 
         // FFT
-        private int ffT_Length = 4096;
+        private int fftLength = 4096;
         private float[] dispBuff;
 
         // Convenience properties for backcolour and gridcolour
@@ -74,7 +74,7 @@ namespace Spectrum
             forceStop = false;
             terminatingApplication = false;
             // Half the FFT length, e.g. 4096 gives 2048 single-sided bins.
-            dispBuff = new float[ffT_Length / 2]; // the single-sided spectrum
+            dispBuff = new float[fftLength / 2]; // the single-sided spectrum
             // Initialise the program title bar information string
             artString = Application.ProductVersion.ToString();
             baseVerString = string.Format("{0}", artString.Substring(0, artString.IndexOf('.', artString.IndexOf('.') + 1)));
@@ -254,7 +254,7 @@ namespace Spectrum
             terminatingApplication = false;
 
             // Create BUFFER for spectrum data
-            dispBuff = new float[ffT_Length / 2]; // the single-sided spectrum
+            dispBuff = new float[fftLength / 2]; // the single-sided spectrum
                                                   
             // Initialise all display options
             moveDisplayCentreFrequency = false;
@@ -564,7 +564,7 @@ namespace Spectrum
             {
                 // Only these two FFT lengths are refused. Larger entries in the NFFT list pass
                 // this check.
-                if (ffT_Length == 32768 || ffT_Length == 65536)  // 32768 and 65536 take too long
+                if (fftLength == 32768 || fftLength == 65536)  // 32768 and 65536 take too long
                 {
                     if (MessageBox.Show("Too many samples to save", "SDRplay",
                     MessageBoxButtons.OK, MessageBoxIcon.Information,
@@ -796,7 +796,7 @@ namespace Spectrum
             int lineCount = 0;
 
             // Variables for byte array received
-            float[] fftBuffer = new float[ffT_Length * 2];
+            float[] fftBuffer = new float[fftLength * 2];
 
             // ADC overload flag
             byte adcOverloadFlag;
@@ -841,9 +841,9 @@ namespace Spectrum
                 {
                                 lineCount = 0;
                                 // Walks from centre - span/2 to centre + span/2 in steps of span /
-                                // ffT_Length, which gives about one step per FFT bin. For example,
+                                // fftLength, which gives about one step per FFT bin. For example,
                                 // a 10 MHz span with 4096 bins steps by about 0.00244 MHz.
-                                for (double n = ddsOutputFreqMHz - (fspan / 2.0); n < ddsOutputFreqMHz + (fspan / 2.0); n += fspan / ffT_Length)
+                                for (double n = ddsOutputFreqMHz - (fspan / 2.0); n < ddsOutputFreqMHz + (fspan / 2.0); n += fspan / fftLength)
                                 {
                                     float yValueD = fftBuffer[lineCount];
 
