@@ -68,7 +68,7 @@ namespace Spectrum
          
         private void frmMain_Load(object sender, EventArgs e)
         {
-            string titleBarString, artString, baseVerString;
+            string titleBarString, productVerString, baseVerString;
 
             // Intitalise local variables
             forceStop = false;
@@ -76,8 +76,8 @@ namespace Spectrum
             // Half the FFT length, e.g. 4096 gives 2048 single-sided bins.
             dispBuff = new float[fftLength / 2]; // the single-sided spectrum
             // Initialise the program title bar information string
-            artString = Application.ProductVersion.ToString();
-            baseVerString = string.Format("{0}", artString.Substring(0, artString.IndexOf('.', artString.IndexOf('.') + 1)));
+            productVerString = Application.ProductVersion;
+            baseVerString = string.Format("{0}", productVerString.Substring(0, productVerString.IndexOf('.', productVerString.IndexOf('.') + 1)));
             titleBarString = string.Format("RSP2S-SA   -   Northgate Radio Lab   -   Version {0}    ", baseVerString);
             this.Text = titleBarString;
 
