@@ -516,7 +516,7 @@ namespace Spectrum
             // Adds a share of the trim that scales with the output frequency. For example, trim
             // 1000 at 100 MHz gives 1000 + 1000 / 1e6 * 100 = 1000.1. The int cast below sends
             // 1000.
-            BackGround.ddsPPMTrim = nmDDS_PPMtrim.Value + (decimal)((nmDDS_PPMtrim.Value / (decimal)1000000) * (decimal)ddsOutputFreqMHz);
+            BackGround.ddsPPMTrim = nmDDS_PPMtrim.Value + ((nmDDS_PPMtrim.Value / (decimal)1000000) * (decimal)ddsOutputFreqMHz);
             BackGround.ardDDS.SetClockPPMAdj((int)BackGround.ddsPPMTrim);
         }
         private void btnSaveSettings_Click(object sender, EventArgs e)
