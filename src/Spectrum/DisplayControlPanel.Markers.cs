@@ -337,7 +337,7 @@ namespace Spectrum
         private void updateMarkerControlPanel()
         {
 
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < (int)TraceInfo.NumTraces; i++)
             {
                 if (!traces[i].Enabled)
                 {
@@ -648,7 +648,7 @@ namespace Spectrum
 
         private void nmPeakThreshold_ValueChanged(object sender, EventArgs e)
         {
-            peaksThreshold = (double)(double)nmPeakThreshold.Value;
+            peaksThreshold = (double)nmPeakThreshold.Value;
         }
 
         private void nmPeakWindow_ValueChanged(object sender, EventArgs e)

@@ -9,7 +9,7 @@ namespace Spectrum
         private void initAllButtons()
         {
             // Trace Panel
-            traceControls = new TraceControlsClass[5];
+            traceControls = new TraceControlsClass[(int)TraceInfo.NumTraces];
             // Index 0 is the M trace and 1 to 4 are traces 1 to 4. Every Tag and both arrays use
             // this order.
             traceControls[0] = new TraceControlsClass();
@@ -78,7 +78,7 @@ namespace Spectrum
             traceControls[0].chkHide.Checked = true;
             traceControls[0].lblSelectedTrace.ForeColor = Color.White;
             // Traces 1 to 4 start hidden, with their mode controls invisible.
-            for (int i = 1; i < 5; i++)
+            for (int i = 1; i < (int)TraceInfo.NumTraces; i++)
             {
                 traceControls[i].chkHide.Text = "Show";
                 setTraceControls(i, false);
@@ -381,7 +381,7 @@ namespace Spectrum
                     // display buffer. Otherwise it follows the cursor's virtual Y.
                     if (markers[currentMarker].MagnitudeTrack)
                     {
-                        markers[currentMarker].Level = (Double)traces[aTrace].DisplayBuff[currentCursorArgs.CurX];
+                        markers[currentMarker].Level = traces[aTrace].DisplayBuff[currentCursorArgs.CurX];
                     }
                     else
                     {
@@ -407,7 +407,7 @@ namespace Spectrum
                 {
                     if (markers[currentMarker].MagnitudeTrack)
                     {
-                        markers[currentMarker].Level = (Double)traces[aTrace].DisplayBuff[currentCursorArgs.CurX];
+                        markers[currentMarker].Level = traces[aTrace].DisplayBuff[currentCursorArgs.CurX];
                     }
                     else
                     {
@@ -626,8 +626,7 @@ namespace Spectrum
             DateTime timeStamp = DateTime.Now;
             // The header carries the local short date and time plus the same moment converted to
             // UTC.
-            DateTime utcStamp = DateTime.Now;
-            utcStamp = timeStamp.ToUniversalTime();
+            DateTime utcStamp = timeStamp.ToUniversalTime();
             string dumpTimeStamp = timeStamp.ToShortDateString() + delimString + timeStamp.ToShortTimeString() + delimString + utcStamp.ToString("HH:mm UTC");
             string fileHeader = "RSP Spectrum Analyser" + delimString + dumpTimeStamp;
             try
@@ -636,11 +635,11 @@ namespace Spectrum
                 outFile.WriteLine("");
 
                 headerRow1 += "Start MHz" + delimString;
-                headerRow2 += ((double)localSweepSettings.startFreqMHz).ToString("0.000000") + delimString;
+                headerRow2 += localSweepSettings.startFreqMHz.ToString("0.000000") + delimString;
                 headerRow1 += "Stop MHz" + delimString;
-                headerRow2 += ((double)localSweepSettings.stopFreqMHz).ToString("0.000000") + delimString;
+                headerRow2 += localSweepSettings.stopFreqMHz.ToString("0.000000") + delimString;
                 headerRow1 += "Span MHz" + delimString;
-                headerRow2 += ((double)localSweepSettings.spanFreqMHz).ToString("0.000000") + delimString;
+                headerRow2 += localSweepSettings.spanFreqMHz.ToString("0.000000") + delimString;
                 headerRow1 += "Ref level dBm" + delimString;
                 headerRow2 += refLevel_dBm.ToString() + delimString;
                 headerRow1 += "IF mode" + delimString;
@@ -659,7 +658,7 @@ namespace Spectrum
                 headerRow2 += localSweepSettings.sweepNFFT.ToString() + delimString;
                 // Frequency width of one exported point. For example, MinX 100, MaxX 102 and len
                 // 200 give 0.01 MHz per step, and row i sits at 100 + i * 0.01.
-                double mhzPerDataStep = ((double)MaxX - (double)MinX) / ((double)len);
+                double mhzPerDataStep = (MaxX - MinX) / ((double)len);
                 // Side effect: the user settings take the current spectrum resolution on every
                 // export.
                 mainFrm.currentUserSettings.CSV_ResolutionBandwidth = mainFrm.sweepControl.spectrumResolution;
@@ -678,7 +677,7 @@ namespace Spectrum
                     headerRow1 += "Num bins" + delimString;
                     headerRow2 += len.ToString("0") + delimString;
                     headerRow1 += "Resolution BW Hz" + delimString;
-                    headerRow2 += ((double)mainFrm.sweepControl.spectrumResolution).ToString("0.000000") + delimString;
+                    headerRow2 += mainFrm.sweepControl.spectrumResolution.ToString("0.000000") + delimString;
                 }
 
                 headerRow1 += "Mkr A Freq MHz" + delimString + "Mkr A Level dBm" + delimString;
@@ -727,7 +726,7 @@ namespace Spectrum
                 // above.
                 for (int i = 0; i < (len + 1); i++)
                 {
-                    tmpFreq = (double)MinX + ((double)i * mhzPerDataStep);
+                    tmpFreq = MinX + ((double)i * mhzPerDataStep);
                     tmpRow = "";
                     if (mainFrm.currentUserSettings.CSV_IncludeIndex == true)
                     {
