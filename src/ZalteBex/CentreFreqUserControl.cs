@@ -97,7 +97,7 @@ namespace ZalteBex
             // x=141 and the VFO buttons at x=167 and 191.
             x = 3; y = 3; boxWidth = 16; boxHeight = 20; ptWidth = 10;
            
-            pnlBackground.Height = (int)boxHeight + 20;
+            pnlBackground.Height = boxHeight + 20;
             pnlBackground.BackColor = Color.Black;
 
             for (Int32 d = 10; d > 0; d--)

@@ -594,9 +594,9 @@ namespace ZalteBex
             // The reference level is written to the sweep settings, the user settings and the main
             // form, so all three stay in agreement.
             mainFrm.sweepSettings.refrenceLeveldBm = refLevel_dBm;
-            mainFrm.sweepSettings.referenceLevelIdx = (int)cmbRefLeveldBm.SelectedIndex;
+            mainFrm.sweepSettings.referenceLevelIdx = cmbRefLeveldBm.SelectedIndex;
             mainFrm.currentUserSettings.refrenceLeveldBm = refLevel_dBm;
-            mainFrm.currentUserSettings.refrenceLevelIdx = (int)cmbRefLeveldBm.SelectedIndex;
+            mainFrm.currentUserSettings.refrenceLevelIdx = cmbRefLeveldBm.SelectedIndex;
             mainFrm.refLevel_dBm = refLevel_dBm;
 
             // The gain reduction follows the reference level only while the device is streaming.
@@ -616,7 +616,7 @@ namespace ZalteBex
             string val = cmbDBmDisplayRange.Text;
             range_dB = Convert.ToDouble(val);
             mainFrm.currentUserSettings.rangeDbm = range_dB;
-            mainFrm.currentUserSettings.rangeDbmIdx = (int)cmbDBmDisplayRange.SelectedIndex;
+            mainFrm.currentUserSettings.rangeDbmIdx = cmbDBmDisplayRange.SelectedIndex;
             SetTraceParams(0);
             dispRefreshFlag = true;
         }
@@ -630,7 +630,7 @@ namespace ZalteBex
             string val = cmbDisplayOffsetDBM.Text;
             offset_dB = Convert.ToDouble(val);
             mainFrm.currentUserSettings.displayOffsetDbm = offset_dB;
-            mainFrm.currentUserSettings.displayOffsetDbmIdx = (int)cmbDisplayOffsetDBM.SelectedIndex;
+            mainFrm.currentUserSettings.displayOffsetDbmIdx = cmbDisplayOffsetDBM.SelectedIndex;
             SetTraceParams(0);
             dispRefreshFlag = true;
         }
@@ -847,7 +847,7 @@ namespace ZalteBex
             // This is the ratio of source points per destination point after scaling. Above 1,
             // each output point covers a window of ceil(ratio) samples. Example: 8192 points into
             // 1024 with scale 1 gives 8 samples per output point.
-            double upSample = (double)sourceLength / scale / (double)destinationLength; //Calculate downsampling rate
+            double upSample = sourceLength / scale / destinationLength; //Calculate downsampling rate
             if (upSample > 1)
             {
                 int filterLength = (int)Math.Ceiling(upSample);
@@ -858,7 +858,7 @@ namespace ZalteBex
                     // The window is centred on i*ratio, so the first outputs start before index 0.
                     // Out-of-range samples are skipped but still counted in the divisor, which
                     // pulls edge averages toward 0.
-                    int idx = (int)((double)i * upSample - ((double)filterLength * 0.5));
+                    int idx = (int)(i * upSample - (filterLength * 0.5));
                     // -200 is the floor for peak detection. A window with no in-range samples
                     // outputs -200.
                     double maxLevel = -200;
