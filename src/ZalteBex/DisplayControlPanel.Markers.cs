@@ -61,8 +61,7 @@ namespace ZalteBex
         #region TRACE CONTROLS
         private void cmbNumSweepsToAverage_SelectedIndexChanged(object sender, EventArgs e)
         {
-            string val = cmbNumSweepsToAverage.Text;
-            numSweepsToAverage = Convert.ToDouble(val);
+            numSweepsToAverage = Convert.ToDouble(cmbNumSweepsToAverage.Text);
             // A new sweep count restarts both the trace and the baseline averages, so that old
             // samples weighted for the previous count are dropped, on every trace.
             for (int n = 0; n < traceAverageReset.Length; n++)
@@ -118,10 +117,9 @@ namespace ZalteBex
 
                 if (markers[currentMarker].MagnitudeTrack)
                 {
-                    EventArgs args = new EventArgs();
                     // With magnitude tracking on, a newly allocated marker jumps straight to the
                     // first peak found.
-                    btnFirstPeak_Click(this, args);
+                    btnFirstPeak_Click(this, new EventArgs());
                 }
             }
 
@@ -589,8 +587,7 @@ namespace ZalteBex
             if (mainFrm.appInitialised == false)
                 return;
 
-            string val = cmbRefLeveldBm.Text;
-            refLevel_dBm = Convert.ToDouble(val);
+            refLevel_dBm = Convert.ToDouble(cmbRefLeveldBm.Text);
             // The reference level is written to the sweep settings, the user settings and the main
             // form, so all three stay in agreement.
             mainFrm.sweepSettings.refrenceLeveldBm = refLevel_dBm;
@@ -613,8 +610,7 @@ namespace ZalteBex
             if (mainFrm.appInitialised == false)
                 return;
 
-            string val = cmbDBmDisplayRange.Text;
-            range_dB = Convert.ToDouble(val);
+            range_dB = Convert.ToDouble(cmbDBmDisplayRange.Text);
             mainFrm.currentUserSettings.rangeDbm = range_dB;
             mainFrm.currentUserSettings.rangeDbmIdx = cmbDBmDisplayRange.SelectedIndex;
             SetTraceParams(0);
@@ -627,8 +623,7 @@ namespace ZalteBex
             if (mainFrm.appInitialised == false)
                 return;
 
-            string val = cmbDisplayOffsetDBM.Text;
-            offset_dB = Convert.ToDouble(val);
+            offset_dB = Convert.ToDouble(cmbDisplayOffsetDBM.Text);
             mainFrm.currentUserSettings.displayOffsetDbm = offset_dB;
             mainFrm.currentUserSettings.displayOffsetDbmIdx = cmbDisplayOffsetDBM.SelectedIndex;
             SetTraceParams(0);

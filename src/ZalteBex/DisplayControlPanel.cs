@@ -326,14 +326,12 @@ namespace ZalteBex
 
             // Default reference level, also used by the main form
             cmbRefLeveldBm.SelectedIndex = 10;
-            string tmp = cmbRefLeveldBm.Text;
-            refLevel_dBm = Convert.ToDouble(tmp);
+            refLevel_dBm = Convert.ToDouble(cmbRefLeveldBm.Text);
             mainFrm.refLevel_dBm = refLevel_dBm;        // Set this as the default scope reflevel too
 
             // Default display range
             cmbDBmDisplayRange.SelectedIndex = 6;
-            tmp = cmbDBmDisplayRange.Text;
-            range_dB = Convert.ToDouble(tmp);
+            range_dB = Convert.ToDouble(cmbDBmDisplayRange.Text);
 
             cmbDisplayOffsetDBM.SelectedIndex = 5;  // Default display offset
 
