@@ -449,9 +449,7 @@ namespace ZalteBex
             if (currentDecade < 1) currentDecade = 1;
 
             UpdateDisplay();
-            CentreFreqEventArgs args = new CentreFreqEventArgs(mValue);
-
-            FreqChangeEvent?.Invoke(this, args);
+            FreqChangeEvent?.Invoke(this, new CentreFreqEventArgs(mValue));
         }
 
         /// <summary>
@@ -499,11 +497,8 @@ namespace ZalteBex
         {
             TextBox textBox = sender as TextBox;
 
-            Int32 d;
-
             // Tag holds the decade index, '1' to '10', set in the designer.
-            d = Convert.ToInt32(textBox.Tag);
-            currentDecade = d;
+            currentDecade = Convert.ToInt32(textBox.Tag);
 
             if (e.Button == MouseButtons.Left)
             {
@@ -548,15 +543,9 @@ namespace ZalteBex
 
                 textBox.BackColor = Color.FromArgb(180, 180, 180);
 
-                TextBox tb = sender as TextBox;
-
                 txtDummy.Focus();
 
-                Int32 d;
-
-                d = Convert.ToInt32(tb.Tag);
-
-                currentDecade = d;
+                currentDecade = Convert.ToInt32(textBox.Tag);
             }
         }
         private void tmrFlashTimer_Tick(Object sender, EventArgs e)
@@ -617,9 +606,7 @@ namespace ZalteBex
 
                 UpdateDisplay();
 
-                CentreFreqEventArgs args = new CentreFreqEventArgs(mValue);
-
-                FreqChangeEvent?.Invoke(this, args);
+                FreqChangeEvent?.Invoke(this, new CentreFreqEventArgs(mValue));
             }
         }
 
@@ -641,9 +628,7 @@ namespace ZalteBex
 
                 UpdateDisplay();
 
-                CentreFreqEventArgs args = new CentreFreqEventArgs(mValue);
-
-                FreqChangeEvent?.Invoke(this, args);
+                FreqChangeEvent?.Invoke(this, new CentreFreqEventArgs(mValue));
             }
         }
     }
