@@ -374,7 +374,7 @@ namespace ZalteBex
             enableDisableMarkerControls();
             
             DataInputBuff = TRawBuff;   // link the input data buffer to the outside world, which is the unsafe code of the main form
-            maxTraces = 5;
+            maxTraces = (int)Spectrum.TraceInfo.NumTraces;
             selectedTrace = 0;          // default to maths buffer
 
             // init all traces
