@@ -15,7 +15,7 @@ namespace ZalteBex
             double w = 1;
             double wMinus1 = 0.25;
             double currFactor = 0.75;
-            double newAverage, currRaw, currProduct;
+            double newAverage, currRaw, oldAverage;
 
             // On reset the average is seeded from the whole raw buffer, not just this sub-block,
             // so the first pass below blends each point with itself and leaves it unchanged,
@@ -36,10 +36,10 @@ namespace ZalteBex
                 // Example: n=4, old=-80, raw=-60 gives 0.75*-80 + 0.25*-60 = -75. currentAvgCount
                 // must be a floating type, since integer division here would make the factor 0 for
                 // every n above 1.
-                double roundingFactor = (traces[traceNumber].currentAvgCount - 1) / traces[traceNumber].currentAvgCount;
+                double oldWeight = (traces[traceNumber].currentAvgCount - 1) / traces[traceNumber].currentAvgCount;
                 currRaw = (1 / traces[traceNumber].currentAvgCount) * traces[traceNumber].localRawBuff[currPoint];
-                currProduct = traces[traceNumber].AverageBuff[currPoint];
-                newAverage = roundingFactor * currProduct + currRaw;
+                oldAverage = traces[traceNumber].AverageBuff[currPoint];
+                newAverage = oldWeight * oldAverage + currRaw;
                 traces[traceNumber].AverageBuff[currPoint] = newAverage;
             }
 
@@ -723,7 +723,7 @@ namespace ZalteBex
         /// </summary>
         public void BaselineAverage(int startIdx, int subBlockLen)
         {
-            double newAverage, currRaw, currProduct ;
+            double newAverage, currRaw, oldAverage ;
 
             double dispAvgCount = numSweepsToAverage;
             
@@ -739,10 +739,10 @@ namespace ZalteBex
 
             for (int currPoint = startIdx; currPoint < startIdx + subBlockLen; currPoint++)
             {
-                double roundingFactor = (baselineCurrentAvgCount - 1) / baselineCurrentAvgCount;
+                double oldWeight = (baselineCurrentAvgCount - 1) / baselineCurrentAvgCount;
                 currRaw = (1 / baselineCurrentAvgCount) * baselineRawBuff[currPoint];
-                currProduct = baselineAverageBuff[currPoint];
-                newAverage = roundingFactor * currProduct + currRaw;
+                oldAverage = baselineAverageBuff[currPoint];
+                newAverage = oldWeight * oldAverage + currRaw;
                 baselineAverageBuff[currPoint] = newAverage;
             }
 
