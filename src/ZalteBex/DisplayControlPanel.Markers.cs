@@ -842,10 +842,10 @@ namespace ZalteBex
             // This is the ratio of source points per destination point after scaling. Above 1,
             // each output point covers a window of ceil(ratio) samples. Example: 8192 points into
             // 1024 with scale 1 gives 8 samples per output point.
-            double upSample = sourceLength / scale / destinationLength; //Calculate downsampling rate
-            if (upSample > 1)
+            double ratio = sourceLength / scale / destinationLength; //Calculate downsampling rate
+            if (ratio > 1)
             {
-                int filterLength = (int)Math.Ceiling(upSample);
+                int filterLength = (int)Math.Ceiling(ratio);
 
                 for (int i = 0; i < destinationLength; i++)
                 {
@@ -853,7 +853,7 @@ namespace ZalteBex
                     // The window is centred on i*ratio, so the first outputs start before index 0.
                     // Out-of-range samples are skipped but still counted in the divisor, which
                     // pulls edge averages toward 0.
-                    int idx = (int)(i * upSample - (filterLength * 0.5));
+                    int idx = (int)(i * ratio - (filterLength * 0.5));
                     // -200 is the floor for peak detection. A window with no in-range samples
                     // outputs -200.
                     double maxLevel = -200;
@@ -887,7 +887,7 @@ namespace ZalteBex
                 {
                     // When upsampling, the nearest lower source sample is repeated. Output points
                     // whose index falls outside the source are left untouched.
-                    int idx = (int)(upSample * i + offset);
+                    int idx = (int)(ratio * i + offset);
 
                     if ((idx >= 0) && (idx < sourceLength))
                     {
