@@ -439,11 +439,11 @@ namespace ZalteBex
             // set fname to the appropriate folder
             // get the directory
             // Windows XP and Windows 7/10 have different folder names. Have to use "Personal" rather than "Documents"
-            string fname2 = System.Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-            fname2 = fname2 + "\\RSP Spectrum Analyser";
+            string appFolder = System.Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+            appFolder = appFolder + "\\RSP Spectrum Analyser";
             // create DataDump folder...also creates the struture above if it doesn't exist
-            System.IO.Directory.CreateDirectory(fname2 + "\\DataDump");
-            fname = fname2 + "\\DataDump\\" + fname;
+            System.IO.Directory.CreateDirectory(appFolder + "\\DataDump");
+            fname = appFolder + "\\DataDump\\" + fname;
 
             System.IO.StreamWriter fs = new System.IO.StreamWriter(fname);
             
