@@ -97,7 +97,7 @@ namespace ZalteBex
 
         public DisplayUserControl.CursorEventArgs currentCursorArgs = new DisplayUserControl.CursorEventArgs(0, 0, 0, 0);
         public bool tracesInitialised;                  // To indicate that the initialisation function has completed
-        public long t;                                  // Set and reset by a function to measure the execution tiem of functions
+        public long elapsedMs;                          // Set and reset by a function to measure the execution tiem of functions
         private bool displayBusy;                       // To indicate the display is updating at a rate that is higher than what is achievable, so we skip updates
         public bool markersInUse;                       // Is a marker in use?
         private int panelsLeft;                         // Panel measurements, for dragging around
@@ -479,9 +479,9 @@ namespace ZalteBex
             else
             {
                 ticktimer.Stop();
-                t = ticktimer.ElapsedMilliseconds;
+                elapsedMs = ticktimer.ElapsedMilliseconds;
             }
-            return t;
+            return elapsedMs;
         }
 
         /// <summary>
@@ -663,7 +663,7 @@ namespace ZalteBex
                     resizeRequestFlag = false;
                 }
 
-                t = this.measureTime(false);
+                elapsedMs = this.measureTime(false);
 
                 // Streaming is let go again once a redraw has completed.
                 mainFrm.rsp.pauseStreaming = false;
