@@ -15,7 +15,7 @@ namespace ZalteBex
             double w = 1;
             double wMinus1 = 0.25;
             double currFactor = 0.75;
-            double newAverage, currRaw, currProduct;
+            double newAverage, currRaw, oldAverage;
 
             // On reset the average is seeded from the whole raw buffer, not just this sub-block,
             // so the first pass below blends each point with itself and leaves it unchanged,
@@ -36,10 +36,10 @@ namespace ZalteBex
                 // Example: n=4, old=-80, raw=-60 gives 0.75*-80 + 0.25*-60 = -75. currentAvgCount
                 // must be a floating type, since integer division here would make the factor 0 for
                 // every n above 1.
-                double roundingFactor = (traces[traceNumber].currentAvgCount - 1) / traces[traceNumber].currentAvgCount;
+                double oldWeight = (traces[traceNumber].currentAvgCount - 1) / traces[traceNumber].currentAvgCount;
                 currRaw = (1 / traces[traceNumber].currentAvgCount) * traces[traceNumber].localRawBuff[currPoint];
-                currProduct = traces[traceNumber].AverageBuff[currPoint];
-                newAverage = roundingFactor * currProduct + currRaw;
+                oldAverage = traces[traceNumber].AverageBuff[currPoint];
+                newAverage = oldWeight * oldAverage + currRaw;
                 traces[traceNumber].AverageBuff[currPoint] = newAverage;
             }
 
@@ -61,8 +61,7 @@ namespace ZalteBex
         #region TRACE CONTROLS
         private void cmbNumSweepsToAverage_SelectedIndexChanged(object sender, EventArgs e)
         {
-            string val = cmbNumSweepsToAverage.Text;
-            numSweepsToAverage = Convert.ToDouble(val);
+            numSweepsToAverage = Convert.ToDouble(cmbNumSweepsToAverage.Text);
             // A new sweep count restarts both the trace and the baseline averages, so that old
             // samples weighted for the previous count are dropped, on every trace.
             for (int n = 0; n < traceAverageReset.Length; n++)
@@ -118,10 +117,9 @@ namespace ZalteBex
 
                 if (markers[currentMarker].MagnitudeTrack)
                 {
-                    EventArgs args = new EventArgs();
                     // With magnitude tracking on, a newly allocated marker jumps straight to the
                     // first peak found.
-                    btnFirstPeak_Click(this, args);
+                    btnFirstPeak_Click(this, new EventArgs());
                 }
             }
 
@@ -589,14 +587,13 @@ namespace ZalteBex
             if (mainFrm.appInitialised == false)
                 return;
 
-            string val = cmbRefLeveldBm.Text;
-            refLevel_dBm = Convert.ToDouble(val);
+            refLevel_dBm = Convert.ToDouble(cmbRefLeveldBm.Text);
             // The reference level is written to the sweep settings, the user settings and the main
             // form, so all three stay in agreement.
             mainFrm.sweepSettings.refrenceLeveldBm = refLevel_dBm;
-            mainFrm.sweepSettings.referenceLevelIdx = (int)cmbRefLeveldBm.SelectedIndex;
+            mainFrm.sweepSettings.referenceLevelIdx = cmbRefLeveldBm.SelectedIndex;
             mainFrm.currentUserSettings.refrenceLeveldBm = refLevel_dBm;
-            mainFrm.currentUserSettings.refrenceLevelIdx = (int)cmbRefLeveldBm.SelectedIndex;
+            mainFrm.currentUserSettings.refrenceLevelIdx = cmbRefLeveldBm.SelectedIndex;
             mainFrm.refLevel_dBm = refLevel_dBm;
 
             // The gain reduction follows the reference level only while the device is streaming.
@@ -613,10 +610,9 @@ namespace ZalteBex
             if (mainFrm.appInitialised == false)
                 return;
 
-            string val = cmbDBmDisplayRange.Text;
-            range_dB = Convert.ToDouble(val);
+            range_dB = Convert.ToDouble(cmbDBmDisplayRange.Text);
             mainFrm.currentUserSettings.rangeDbm = range_dB;
-            mainFrm.currentUserSettings.rangeDbmIdx = (int)cmbDBmDisplayRange.SelectedIndex;
+            mainFrm.currentUserSettings.rangeDbmIdx = cmbDBmDisplayRange.SelectedIndex;
             SetTraceParams(0);
             dispRefreshFlag = true;
         }
@@ -627,10 +623,9 @@ namespace ZalteBex
             if (mainFrm.appInitialised == false)
                 return;
 
-            string val = cmbDisplayOffsetDBM.Text;
-            offset_dB = Convert.ToDouble(val);
+            offset_dB = Convert.ToDouble(cmbDisplayOffsetDBM.Text);
             mainFrm.currentUserSettings.displayOffsetDbm = offset_dB;
-            mainFrm.currentUserSettings.displayOffsetDbmIdx = (int)cmbDisplayOffsetDBM.SelectedIndex;
+            mainFrm.currentUserSettings.displayOffsetDbmIdx = cmbDisplayOffsetDBM.SelectedIndex;
             SetTraceParams(0);
             dispRefreshFlag = true;
         }
@@ -728,7 +723,7 @@ namespace ZalteBex
         /// </summary>
         public void BaselineAverage(int startIdx, int subBlockLen)
         {
-            double newAverage, currRaw, currProduct ;
+            double newAverage, currRaw, oldAverage ;
 
             double dispAvgCount = numSweepsToAverage;
             
@@ -744,10 +739,10 @@ namespace ZalteBex
 
             for (int currPoint = startIdx; currPoint < startIdx + subBlockLen; currPoint++)
             {
-                double roundingFactor = (baselineCurrentAvgCount - 1) / baselineCurrentAvgCount;
+                double oldWeight = (baselineCurrentAvgCount - 1) / baselineCurrentAvgCount;
                 currRaw = (1 / baselineCurrentAvgCount) * baselineRawBuff[currPoint];
-                currProduct = baselineAverageBuff[currPoint];
-                newAverage = roundingFactor * currProduct + currRaw;
+                oldAverage = baselineAverageBuff[currPoint];
+                newAverage = oldWeight * oldAverage + currRaw;
                 baselineAverageBuff[currPoint] = newAverage;
             }
 
@@ -847,10 +842,10 @@ namespace ZalteBex
             // This is the ratio of source points per destination point after scaling. Above 1,
             // each output point covers a window of ceil(ratio) samples. Example: 8192 points into
             // 1024 with scale 1 gives 8 samples per output point.
-            double upSample = (double)sourceLength / scale / (double)destinationLength; //Calculate downsampling rate
-            if (upSample > 1)
+            double ratio = sourceLength / scale / destinationLength; //Calculate downsampling rate
+            if (ratio > 1)
             {
-                int filterLength = (int)Math.Ceiling(upSample);
+                int filterLength = (int)Math.Ceiling(ratio);
 
                 for (int i = 0; i < destinationLength; i++)
                 {
@@ -858,7 +853,7 @@ namespace ZalteBex
                     // The window is centred on i*ratio, so the first outputs start before index 0.
                     // Out-of-range samples are skipped but still counted in the divisor, which
                     // pulls edge averages toward 0.
-                    int idx = (int)((double)i * upSample - ((double)filterLength * 0.5));
+                    int idx = (int)(i * ratio - (filterLength * 0.5));
                     // -200 is the floor for peak detection. A window with no in-range samples
                     // outputs -200.
                     double maxLevel = -200;
@@ -892,7 +887,7 @@ namespace ZalteBex
                 {
                     // When upsampling, the nearest lower source sample is repeated. Output points
                     // whose index falls outside the source are left untouched.
-                    int idx = (int)(upSample * i + offset);
+                    int idx = (int)(ratio * i + offset);
 
                     if ((idx >= 0) && (idx < sourceLength))
                     {

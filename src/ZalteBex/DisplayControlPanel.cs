@@ -97,7 +97,7 @@ namespace ZalteBex
 
         public DisplayUserControl.CursorEventArgs currentCursorArgs = new DisplayUserControl.CursorEventArgs(0, 0, 0, 0);
         public bool tracesInitialised;                  // To indicate that the initialisation function has completed
-        public long t;                                  // Set and reset by a function to measure the execution tiem of functions
+        public long elapsedMs;                          // Set and reset by a function to measure the execution tiem of functions
         private bool displayBusy;                       // To indicate the display is updating at a rate that is higher than what is achievable, so we skip updates
         public bool markersInUse;                       // Is a marker in use?
         private int panelsLeft;                         // Panel measurements, for dragging around
@@ -326,14 +326,12 @@ namespace ZalteBex
 
             // Default reference level, also used by the main form
             cmbRefLeveldBm.SelectedIndex = 10;
-            string tmp = cmbRefLeveldBm.Text;
-            refLevel_dBm = Convert.ToDouble(tmp);
+            refLevel_dBm = Convert.ToDouble(cmbRefLeveldBm.Text);
             mainFrm.refLevel_dBm = refLevel_dBm;        // Set this as the default scope reflevel too
 
             // Default display range
             cmbDBmDisplayRange.SelectedIndex = 6;
-            tmp = cmbDBmDisplayRange.Text;
-            range_dB = Convert.ToDouble(tmp);
+            range_dB = Convert.ToDouble(cmbDBmDisplayRange.Text);
 
             cmbDisplayOffsetDBM.SelectedIndex = 5;  // Default display offset
 
@@ -376,7 +374,7 @@ namespace ZalteBex
             enableDisableMarkerControls();
             
             DataInputBuff = TRawBuff;   // link the input data buffer to the outside world, which is the unsafe code of the main form
-            maxTraces = 5;
+            maxTraces = (int)Spectrum.TraceInfo.NumTraces;
             selectedTrace = 0;          // default to maths buffer
 
             // init all traces
@@ -481,9 +479,9 @@ namespace ZalteBex
             else
             {
                 ticktimer.Stop();
-                t = ticktimer.ElapsedMilliseconds;
+                elapsedMs = ticktimer.ElapsedMilliseconds;
             }
-            return t;
+            return elapsedMs;
         }
 
         /// <summary>
@@ -665,7 +663,7 @@ namespace ZalteBex
                     resizeRequestFlag = false;
                 }
 
-                t = this.measureTime(false);
+                elapsedMs = this.measureTime(false);
 
                 // Streaming is let go again once a redraw has completed.
                 mainFrm.rsp.pauseStreaming = false;
