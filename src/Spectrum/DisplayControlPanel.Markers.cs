@@ -126,8 +126,7 @@ namespace Spectrum
         /// </summary>
         private void cmbNumSweepsToAverage_SelectedIndexChanged(object sender, EventArgs e)
         {
-            string num = cmbNumSweepsToAverage.Text;
-            numSweepsToAverage = Convert.ToDouble(num);
+            numSweepsToAverage = Convert.ToDouble(cmbNumSweepsToAverage.Text);
             for (int n = 0; n < traceAverageReset.Length; n++)
                 traceAverageReset[n] = true;
         }
@@ -182,8 +181,7 @@ namespace Spectrum
                 // away.
                 if (markers[currentMarker].MagnitudeTrack)  // if marker tracking is on move marker to first peak
                 {
-                    EventArgs args = new EventArgs();
-                    btnFirstPeak_Click(this, args);
+                    btnFirstPeak_Click(this, new EventArgs());
                 }
             }
         }
@@ -672,8 +670,7 @@ namespace Spectrum
             {
                 return;
             }
-            string level = cmbRefLeveldBm.Text;
-            refLevel_dBm = Convert.ToDouble(level);
+            refLevel_dBm = Convert.ToDouble(cmbRefLeveldBm.Text);
             mainFrm.sweepSettings.refrenceLeveldBm = refLevel_dBm;    // to save for next time
             mainFrm.sweepSettings.referenceLevelIdx = cmbRefLeveldBm.SelectedIndex;
             mainFrm.currentUserSettings.refrenceLeveldBm = refLevel_dBm;    // to save for next time
@@ -695,8 +692,7 @@ namespace Spectrum
             {
                 return;
             }
-            string range = cmbDBmDisplayRange.Text;
-            range_dB = Convert.ToDouble(range);
+            range_dB = Convert.ToDouble(cmbDBmDisplayRange.Text);
             mainFrm.currentUserSettings.rangeDbm = range_dB;    // to save for next time
             mainFrm.currentUserSettings.rangeDbmIdx = cmbDBmDisplayRange.SelectedIndex;
             // Range and offset changes rebuild the vertical scale before the redraw flag is set.
@@ -710,8 +706,7 @@ namespace Spectrum
             {
                 return;
             }
-            string offset = cmbDisplayOffsetDBM.Text;
-            offset_dB = Convert.ToDouble(offset);
+            offset_dB = Convert.ToDouble(cmbDisplayOffsetDBM.Text);
             mainFrm.currentUserSettings.displayOffsetDbm = offset_dB;    // to save for next time
             mainFrm.currentUserSettings.displayOffsetDbmIdx = cmbDisplayOffsetDBM.SelectedIndex;
             SetTraceParams(0);

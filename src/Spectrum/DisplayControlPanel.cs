@@ -67,7 +67,7 @@ namespace Spectrum
         private object displayLock;
 
         public bool tracesInitialised;
-        public long t;
+        public long elapsedMs;
 
         private bool displayBusy;
         public double videoBandwidth_Hz;
@@ -351,13 +351,11 @@ namespace Spectrum
             //Init Reflevel and Range dropdowns
             //--------------------------------------------------------------
             cmbRefLeveldBm.SelectedIndex = 10;
-            string tmpText = cmbRefLeveldBm.Text;
-            refLevel_dBm = Convert.ToDouble(tmpText);
+            refLevel_dBm = Convert.ToDouble(cmbRefLeveldBm.Text);
             mainFrm.refLevel_dBm = refLevel_dBm;
 
             cmbDBmDisplayRange.SelectedIndex = 6;
-            tmpText = cmbDBmDisplayRange.Text;
-            range_dB = Convert.ToDouble(tmpText);
+            range_dB = Convert.ToDouble(cmbDBmDisplayRange.Text);
 
             cmbDisplayOffsetDBM.SelectedIndex = 5;
 
@@ -412,7 +410,7 @@ namespace Spectrum
             //setup traces
             //=======================================================
             DataInputBuff = TRawBuff;
-            maxTraces = 5;
+            maxTraces = (int)TraceInfo.NumTraces;
             selectedTrace = 0;
 
             pnlTrace_M_Colour.BackColor = Color.FromArgb(224, 224, 224);
@@ -525,9 +523,9 @@ namespace Spectrum
             else
             {
                 ticktimer.Stop();
-                t = ticktimer.ElapsedMilliseconds;
+                elapsedMs = ticktimer.ElapsedMilliseconds;
             }
-            return t;
+            return elapsedMs;
         }
 
        
@@ -709,7 +707,7 @@ namespace Spectrum
                 }
 
                 
-                t = measureTime(false);
+                elapsedMs = measureTime(false);
                 // This releases the stream so it can continue once the frame is on screen.
                 mainFrm.rsp.pauseStreaming = false;
             }

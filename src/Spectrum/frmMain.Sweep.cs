@@ -277,7 +277,7 @@ namespace Spectrum
 			private double blkBandwidth;
 			private double offsetFromDC;
 			//Timing
-			private long t;
+			private long elapsedMs;
 			public long sweepTime;
 
 			public object freqChangeLock = new object();

@@ -383,7 +383,7 @@ namespace Spectrum
 
             /// <summary>
             /// Calling this with start true restarts the stopwatch. Calling it with false stops it,
-            /// stores the elapsed milliseconds in t and returns them. The start call returns the
+            /// stores the elapsed milliseconds in elapsedMs and returns them. The start call returns the
             /// last stored value.
             /// </summary>
             private long measureTime(bool start)
@@ -396,9 +396,9 @@ namespace Spectrum
                 else
                 {
                     ticktimer.Stop();
-                    t = ticktimer.ElapsedMilliseconds;
+                    elapsedMs = ticktimer.ElapsedMilliseconds;
                 }
-                return t;
+                return elapsedMs;
             }
         }
         #endregion
