@@ -558,13 +558,13 @@ namespace Spectrum
 			{
 				// Zero-IF, and any IF 450 filter other than the three listed, keep a factor of 1,
 				// so the full sampling rate is used.
-				double MagicFactor = 1;
+				double decimationFactor = 1;
 				if (currentSettings.use_Low_IF == true)
 				{
 					if (currentSettings.use_IF_2048 == true)
 					{
 						//IF 2,048MHz
-						MagicFactor = 4;
+						decimationFactor = 4;
 					}
 					//450kHz IF 
 					if (currentSettings.use_IF_450 == true)
@@ -573,25 +573,25 @@ namespace Spectrum
 						if (currentSettings.IF_450_FilterBandwidthMHz == RSPClass.mir_sdr_Bw_MHzT.mir_sdr_BW_0_200)
 						{
 							//0.2MHz
-							MagicFactor = 4;
+							decimationFactor = 4;
 						}
 						else if (currentSettings.IF_450_FilterBandwidthMHz == RSPClass.mir_sdr_Bw_MHzT.mir_sdr_BW_0_300)
 						{
 							//0.3MHz
-							MagicFactor = 4;
+							decimationFactor = 4;
 						}
 						else if (currentSettings.IF_450_FilterBandwidthMHz == RSPClass.mir_sdr_Bw_MHzT.mir_sdr_BW_0_600)
 						{
 							// 0.6MHz
-							MagicFactor = 2;
+							decimationFactor = 2;
 						}
 					}
 				}
 
-				// RBW = sample rate / MagicFactor / FFT length. For example, at 8.192 MHz with
-				// MagicFactor 4 and sweepNFFT 4096, that is 8.192e6 / 4 / 4096 = 500 Hz. A
+				// RBW = sample rate / decimationFactor / FFT length. For example, at 8.192 MHz with
+				// decimationFactor 4 and sweepNFFT 4096, that is 8.192e6 / 4 / 4096 = 500 Hz. A
 				// sweepNFFT of 0 divides by zero and gives infinity.
-				return ((currentSettings.SamplingRateMHz * 1.0E6) / MagicFactor / currentSettings.sweepNFFT);
+				return ((currentSettings.SamplingRateMHz * 1.0E6) / decimationFactor / currentSettings.sweepNFFT);
 			}
 
 			public void singleBlockSweepThread()

@@ -812,7 +812,7 @@ namespace ZalteBex
                         // Recalculate the display buffer to reflect the difference from the reference trace
                         for (int n = 0; n < Display.pbDisplay.Width; n++)
                         {
-                            double tmp = 0;
+                            double diffLevel = 0;
                             double threshold = 3d;
 
                             // With the threshold on, a point more than 3 dB above the reference is
@@ -823,16 +823,16 @@ namespace ZalteBex
                             {
                                 if (traces[traceNum].DisplayBuff[n] > traces[currentReferenceTrace].DisplayBuff[n] + threshold)
                                 {
-                                    tmp = traces[traceNum].DisplayBuff[n] - trefAvg;
+                                    diffLevel = traces[traceNum].DisplayBuff[n] - trefAvg;
                                 }
                                 else
                                 {
-                                    tmp = traces[traceNum].DisplayBuff[n] - traces[currentReferenceTrace].DisplayBuff[n];
+                                    diffLevel = traces[traceNum].DisplayBuff[n] - traces[currentReferenceTrace].DisplayBuff[n];
                                 }
                             }
                             else
                             {
-                                tmp = traces[traceNum].DisplayBuff[n] - traces[currentReferenceTrace].DisplayBuff[n];
+                                diffLevel = traces[traceNum].DisplayBuff[n] - traces[currentReferenceTrace].DisplayBuff[n];
                             }
 
                             // Adding the average back puts the flat difference line at the
@@ -840,9 +840,9 @@ namespace ZalteBex
                             if (traces[traceNum].AddDifferentialOffset == true)
                             {
                                 // Add back the average level of the reference
-                                tmp += trefAvg;
+                                diffLevel += trefAvg;
                             }
-                            traces[traceNum].DisplayBuff[n] = tmp;
+                            traces[traceNum].DisplayBuff[n] = diffLevel;
                         }
                     }
                 }
