@@ -369,6 +369,11 @@ namespace Spectrum
             // Updates the current sweep settings value
             public void updateSweepSettings(SweepSettings newSettings)
             {
+                // The running sweep thread is stopped and has exited before the new settings
+                // reach it, so it never finishes a block with them.
+                singleSweepThreadCanRun = false;
+                multiSweepThreadCanRun = false;
+                if (SweepProcessThread != null) SweepProcessThread.Join();
                 currentSettings = newSettings;
                 initSweepControl();
             }
